@@ -69,85 +69,87 @@ internal partial class Module1
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void* GetProcessHeap();
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void DeleteCriticalSection([In, Out] _RTL_CRITICAL_SECTION* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void free([In] void* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe void* LocalFree([In] void* p0);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe int UnregisterClassW([In] char* p0, [In] HINSTANCE__* p1);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void _CxxThrowException([In] void* p0, [In] _s__ThrowInfo* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int HeapDestroy([In] void* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("oleaut32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void SysFreeString([In] char* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void* HeapAlloc([In] void* p0, [In] uint p1, [In] ulong p2);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void RaiseException([In] uint p0, [In] uint p1, [In] uint p2, [In] ulong* p3);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void* HeapReAlloc([In] void* p0, [In] uint p1, [In] void* p2, [In] ulong p3);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int* _errno();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern uint GetLastError();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-  internal static extern unsafe void delete([In] void* p0, [In] ulong p1);
+  internal static unsafe void delete([In] void* p0, [In] ulong p1)
+  {
+    Marshal.FreeHGlobal(new IntPtr(p0));
+  }
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern void _invalid_parameter_noinfo();
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe ulong HeapSize([In] void* p0, [In] uint p1, [In] void* p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int HeapFree([In] void* p0, [In] uint p1, [In] void* p2);
 
@@ -156,81 +158,82 @@ internal partial class Module1
   internal static extern unsafe void DeleteArray([In] void* p0, [In] ulong p1);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void __CxxUnregisterExceptionObject([In] void* p0, [In] int p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern int __CxxQueryExceptionSize();
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int __CxxDetectRethrow([In] void* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int __CxxRegisterExceptionObject([In] void* p0, [In] void* p1);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe int __CxxExceptionFilter([In] void* p0, [In] void* p1, [In] int p2, [In] void* p3);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-  internal static extern unsafe void* @new([In] ulong p0);
+  internal static unsafe void* @new([In] ulong p0)
+  {
+    return Marshal.AllocHGlobal(new IntPtr((long) p0)).ToPointer();
+  }
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe CommandToken* GetCommandToken([In] char* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("oleaut32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe char* SysAllocString([In] char* p0);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void* __RTDynamicCast([In] void* p0, [In] int p1, [In] void* p2, [In] void* p3, [In] int p4);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe void __std_exception_destroy([In] __std_exception_data* p0);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void __std_exception_copy([In] __std_exception_data* p0, [In, Out] __std_exception_data* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe HWND__* GetDlgItem([In] HWND__* p0, [In] int p1);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe HWND__* GetParent([In] HWND__* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe long SendMessageW([In] HWND__* p0, [In] uint p1, [In] ulong p2, [In] long p3);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe long GetWindowLongPtrW([In] HWND__* p0, [In] int p1);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe long SetWindowLongPtrW([In] HWND__* p0, [In] int p1, [In] long p2);
 
@@ -243,52 +246,52 @@ internal partial class Module1
   internal static extern unsafe void AtlThunk_InitData([In, Out] AtlThunkData_t* p0, [In] void* p1, [In] ulong p2);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern void SetLastError([In] uint p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern uint GetCurrentThreadId();
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe HWND__* CreateWindowExW([In] uint p0, [In] char* p1, [In] char* p2, [In] uint p3, [In] int p4, [In] int p5, [In] int p6, [In] int p7, [In] HWND__* p8, [In] HMENU__* p9, [In] HINSTANCE__* p10, [In] void* p11);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void LeaveCriticalSection([In] _RTL_CRITICAL_SECTION* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void EnterCriticalSection([In] _RTL_CRITICAL_SECTION* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe HICON__* LoadCursorW([In] HINSTANCE__* p0, [In] char* p1);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int GetClassInfoExW([In] HINSTANCE__* p0, [In] char* p1, [In, Out] tagWNDCLASSEXW* p2);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe ushort RegisterClassExW([In] tagWNDCLASSEXW* p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void* _recalloc([In] void* p0, [In] ulong p1, [In] ulong p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe long DefWindowProcW([In] HWND__* p0, [In] uint p1, [In] ulong p2, [In] long p3);
 
@@ -296,90 +299,96 @@ internal partial class Module1
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void AtlThunk_FreeData([In] AtlThunkData_t* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int InvalidateRect([In] HWND__* p0, [In] tagRECT* p1, [In] int p2);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe int MoveWindow([In] HWND__* p0, [In] int p1, [In] int p2, [In] int p3, [In] int p4, [In] int p5);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int GetClientRect([In] HWND__* p0, [In, Out] tagRECT* p1);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern int iswprint([In] ushort p0);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern short GetAsyncKeyState([In] int p0);
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe int IsWindowVisible([In] HWND__* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int GetWindowTextW([In] HWND__* p0, [In, Out] char* p1, [In] int p2);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe HWND__* GetWindow([In] HWND__* p0, [In] uint p1);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe ulong wcsnlen([In] char* p0, [In] ulong p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int GetClassNameW([In] HWND__* p0, [In, Out] char* p1, [In] int p2);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("user32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe int PostMessageA([In] HWND__* p0, [In] uint p1, [In] ulong p2, [In] long p3);
 
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe IADREnvironment* GetEnvironment();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  internal static extern unsafe void DestroyDigitalSignaturesInterop([In] DigitalSignaturesInterop* p0);
+  internal static unsafe void DestroyDigitalSignaturesInterop([In] DigitalSignaturesInterop* p0)
+  {
+    Module1.ReadSignatureRef((SignatureRefHandle*) p0).Dispose();
+    Module1.FreeSignatureRef((SignatureRefHandle*) p0);
+  }
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  internal static extern unsafe DigitalSignaturesInterop* ConstructDigitalSignaturesInterop([In, Out] DigitalSignaturesInterop* p0, [In] char* p1, [In] char* p2);
+  internal static unsafe DigitalSignaturesInterop* ConstructDigitalSignaturesInterop([In, Out] DigitalSignaturesInterop* p0, [In] char* p1, [In] char* p2)
+  {
+    Module1.AllocSignatureRef((SignatureRefHandle*) p0);
+    Module1.SetSignatureRef((SignatureRefHandle*) p0, new ManagedDigitalSignatureRef(p1, p2));
+    return (DigitalSignaturesInterop*) p0;
+  }
 
   [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void* _getFiberPtrId();
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern void _cexit();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("kernel32.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern void Sleep([In] uint p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern void abort();
 
@@ -388,23 +397,23 @@ internal partial class Module1
   internal static extern void __security_init_cookie();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   internal static extern unsafe int __FrameUnwindFilter([In] _EXCEPTION_POINTERS* p0);
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern unsafe void** __current_exception_context();
 
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("ucrtbase.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   internal static extern void terminate();
 
   [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
+  [DllImport("vcruntime140.dll", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   internal static extern unsafe void** __current_exception();
 
   [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
