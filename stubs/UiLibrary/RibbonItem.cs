@@ -12,7 +12,7 @@ namespace Autodesk.Windows
         public bool IsVisible { get; set; } = true;
     }
 
-    public class ValidatingRibbonItemCollection : Collection<RibbonItem>
+    public class ValidatingRibbonItemCollection : ObservableCollection<RibbonItem>
     {
     }
 }
