@@ -14,8 +14,8 @@ internal class DesignReviewCommCtrConnector : ICommunicationCenterConnector, IDi
 
     public DesignReviewCommCtrConnector()
     {
-        this.mProductProfile = this.GetProdProfile();
         this.msProductRootKey = "Software\\Autodesk\\" + "Design Review";
+        this.mProductProfile = this.GetProdProfile();
         this.mSubAwareServiceUrl = "";
         this.mSearchServiceUrl = "";
     }

@@ -21,8 +21,8 @@ internal partial class Module1
   internal static bool LoaderReady;
   internal static __scrt_native_startup_state __scrt_current_native_startup_state;
   internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
-  internal static unsafe delegate*<void>* ExitListBegin;
-  internal static unsafe delegate*<void>* ExitListEnd;
+  internal static unsafe void* ExitListBegin;
+  internal static unsafe void* ExitListEnd;
   internal static ulong ExitListSize;
   internal static unsafe CAtlStringMgr* StringManager;
 
@@ -82,20 +82,21 @@ internal partial class Module1
     Module1.ShutdownNativeRuntime((void*) null);
   }
 
+  // Mono cannot compile code that holds a delegate*<void>*: the lists are void** here.
   internal static unsafe int _atexit_m(delegate*<void> func)
   {
-    delegate*<void>* begin = (delegate*<void>*) Module1.DecodePointer((void*) Module1.ExitListBegin);
-    delegate*<void>* end = (delegate*<void>*) Module1.DecodePointer((void*) Module1.ExitListEnd);
+    void** begin = (void**) Module1.DecodePointer(Module1.ExitListBegin);
+    void** end = (void**) Module1.DecodePointer(Module1.ExitListEnd);
     ulong count = (ulong) (end - begin);
     if (count == Module1.ExitListSize)
     {
       Module1.ExitListSize *= 2UL;
-      begin = (delegate*<void>*) Marshal.ReAllocHGlobal(new IntPtr((void*) begin), new IntPtr((long) Module1.ExitListSize * sizeof (void*))).ToPointer();
+      begin = (void**) Marshal.ReAllocHGlobal(new IntPtr((void*) begin), new IntPtr((long) Module1.ExitListSize * sizeof (void*))).ToPointer();
       end = begin + count;
-      Module1.ExitListBegin = (delegate*<void>*) Module1.EncodePointer((void*) begin);
+      Module1.ExitListBegin = Module1.EncodePointer((void*) begin);
     }
-    *end = (delegate*<void>) Module1.EncodePointer((void*) func);
-    Module1.ExitListEnd = (delegate*<void>*) Module1.EncodePointer((void*) (end + 1));
+    *end = Module1.EncodePointer((void*) func);
+    Module1.ExitListEnd = Module1.EncodePointer((void*) (end + 1));
     return 0;
   }
 
@@ -111,15 +112,15 @@ internal partial class Module1
 
   // Runs the list's functions once, the last registered first, frees the list and lets go of the
   // lock its start took.
-  internal static unsafe void RunExitList(ref delegate*<void>* begin, ref delegate*<void>* end)
+  internal static unsafe void RunExitList(ref void* begin, ref void* end)
   {
-    if ((IntPtr) (void*) begin == IntPtr.Zero)
+    if ((IntPtr) begin == IntPtr.Zero)
       return;
-    delegate*<void>* first = (delegate*<void>*) Module1.DecodePointer((void*) begin);
-    delegate*<void>* last = (delegate*<void>*) Module1.DecodePointer((void*) end);
+    void** first = (void**) Module1.DecodePointer(begin);
+    void** last = (void**) Module1.DecodePointer(end);
     begin = end = null;
     while (--last >= first)
-      ((delegate*<void>) Module1.DecodePointer((void*) *last))();
+      ((delegate*<void>) Module1.DecodePointer(*last))();
     Marshal.FreeHGlobal(new IntPtr((void*) first));
     Module1.ReleaseLockDepth();
   }

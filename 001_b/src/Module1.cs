@@ -29,7 +29,7 @@ internal partial class Module1
   [FixedAddressValueType]
   internal static Progress DomainProgress;
   [FixedAddressValueType]
-  internal static unsafe delegate*<void>* __onexitend_app_domain;
+  internal static unsafe void* __onexitend_app_domain;
   [FixedAddressValueType]
   internal static unsafe void* ManagedHandle;
   [FixedAddressValueType]
@@ -37,7 +37,7 @@ internal partial class Module1
   [FixedAddressValueType]
   internal static ulong __exit_list_size_app_domain;
   [FixedAddressValueType]
-  internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+  internal static unsafe void* __onexitbegin_app_domain;
 
   [SuppressUnmanagedCodeSecurity]
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
