@@ -1,0 +1,141 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace System.Runtime.CompilerServices
+{
+	// net48 lacks it; the compiler recognises it by name.
+	[AttributeUsage(AttributeTargets.Method, Inherited = false)]
+	internal sealed class ModuleInitializerAttribute : Attribute
+	{
+	}
+}
+
+internal partial class Module1
+{
+	internal static bool ep;	// default domain started
+	internal static bool ev;	// native part started
+	internal static bool es;	// native part initialized
+	internal static bool en;	// loader ready
+	internal static int eq;		// domains holding the module
+	// The process exit list: begin, end (encoded), capacity. Typed void*: Mono 6.8 aborts on a
+	// field of a pointer-to-function-pointer type.
+	internal static unsafe void* fh;
+	internal static unsafe void* fl;
+	internal static ulong fi;
+	internal static unsafe AdHideableDialogSettingsDictionary* dq;
+	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+	internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
+
+	// What the loader of a mixed module does when the module loads.
+	[ModuleInitializer]
+	internal static unsafe void LoadModule()
+	{
+		LanguageSupport languageSupport;
+		ConstructLanguageSupport(&languageSupport);
+		try
+		{
+			InitializeLanguageSupport(&languageSupport);
+		}
+		finally
+		{
+			DestructLanguageSupport(&languageSupport);
+		}
+	}
+
+	// The start's stages, each under its message: the default domain's part, the domain's exit
+	// list, the unload registration.
+	internal static unsafe void mh(LanguageSupport* t)
+	{
+		if (lp() && !ep)
+		{
+			InitializeDefaultAppDomain(t);
+		}
+		SetErrorMessage((aa*)(void*)t, "The C++ module failed to load during appdomain initialization.\n");
+		RunStage(ref appDomainProgress);
+		_initatexit_app_domain();
+		appDomainProgress = Progress.Finished;
+		InitializeUninitializer(t);
+		moduleInitialized = 1;
+		en = true;
+	}
+
+	// A stage left started by an earlier start that failed cannot run again.
+	internal static void RunStage(ref Progress progress)
+	{
+		if (progress == Progress.Started)
+		{
+			throw new InvalidOperationException("The module's previous start did not finish.");
+		}
+		progress = Progress.Started;
+	}
+
+	// The default domain's part: the process-wide exit list.
+	internal static void lt()
+	{
+		_initatexit_m();
+		ep = true;
+	}
+
+	internal static bool lp()
+	{
+		return AppDomain.CurrentDomain.IsDefaultAppDomain();
+	}
+
+	// A C# module has no native initializers to run.
+	internal static bool lq()
+	{
+		return false;
+	}
+
+	internal static unsafe void mk()
+	{
+		NativeExitCallback(null);
+	}
+
+	internal static unsafe void _app_exit_callback()
+	{
+		RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+	}
+
+	internal static unsafe void _exit_callback()
+	{
+		RunExitList(ref fh, ref fl);
+	}
+
+	// Runs the list's functions once, the last registered first, frees the list and lets go of the
+	// lock its start took.
+	internal static unsafe void RunExitList(ref void* begin, ref void* end)
+	{
+		if (begin == null)
+		{
+			return;
+		}
+		void** first = (void**) DecodePointer(begin);
+		void** last = (void**) DecodePointer(end);
+		begin = end = null;
+		while (--last >= first)
+		{
+			((delegate*<void>) DecodePointer(*last))();
+		}
+		Marshal.FreeHGlobal(new IntPtr(first));
+		ReleaseLock();
+	}
+
+	internal static object my()
+	{
+		ValueType handle = GetLockHandle();
+		return handle == null ? null : ((GCHandle) handle).Target;
+	}
+
+	internal static unsafe void mx(object value)
+	{
+		lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+	}
+
+	internal static unsafe void mz()
+	{
+		((GCHandle) GetLockHandle()).Free();
+		lockHandle = null;
+	}
+}
