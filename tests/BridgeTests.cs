@@ -1,0 +1,134 @@
+extern alias bridge;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Autodesk.Internal.InfoCenter;
+using Autodesk.Private.Windows.ToolBars;
+using Autodesk.Windows;
+using Xunit;
+using B = bridge::Module1;
+
+public class BridgeTests
+{
+    private static int exitRuns;
+
+    private static void CountExit()
+    {
+        exitRuns++;
+    }
+
+    // A bridge onto a Core class by name, as the part's bridges are.
+    private class CoreBridge : bridge::ReflectionHost
+    {
+        public CoreBridge(string typeName)
+        {
+            _createDesignReviewCoreInstance(typeName);
+            _safeHookEvent("CommandExecute", new Autodesk.DesignReview.Core.ExecuteCommandEventHandler((s, e) => { }));
+        }
+
+        public object Call(string name) { return _safeInvokeMethod(name, null); }
+        public object Get(string name) { return _safeGetProperty(name); }
+        public void Set(string name, object value) { _safeSetProperty(name, value); }
+    }
+
+    [Fact]
+    public unsafe void SignaturesObjectKeepsItsReferenceUntilReleased()
+    {
+        string file = Path.GetTempFileName();
+        int listeners = Trace.Listeners.Count;
+        fixed (char* title = "title", msg = "message", name = file)
+        {
+            bridge::IDesignReviewDigitalSignatures* signatures = B.CreateDigitalSignatures(title, msg);
+            bridge::ManagedDigitalSignature* d = (bridge::ManagedDigitalSignature*) signatures;
+            Assert.NotNull(B.ReadSignatureRef((bridge::SignatureRefHandle*) d));
+            Assert.Equal(listeners + 1, Trace.Listeners.Count);
+            Assert.Equal(-4, B.ValidatePackage(d, name));
+            Assert.Equal(-4, B.FetchCertificate(d, name));
+            Assert.False(B.CertificateExists(d));
+            Assert.True(B.FetchSubjectName(d) == null);
+            B.ReleaseDigitalSignatures(signatures);
+        }
+        Assert.Equal(listeners, Trace.Listeners.Count);
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void InfoCenterReadsTheProductThroughTheConnector()
+    {
+        using (bridge::DesignReviewCommCtrConnector connector = new bridge::DesignReviewCommCtrConnector())
+        {
+            InfoCenterManager.SetConnector(connector);
+        }
+        Assert.False(string.IsNullOrEmpty(InfoCenterManager.ProductRootKey));
+        Assert.Equal(InfoCenterManager.ProductRootKey, InfoCenterManager.Profile.ProductHKCUPath);
+        Assert.Equal(InfoCenterManager.ProductRootKey, InfoCenterManager.Profile.ProductHKLMPath);
+        Assert.Equal(AppDomain.CurrentDomain.BaseDirectory, InfoCenterManager.Profile.ProductPath);
+        Assert.Equal(System.Threading.Thread.CurrentThread.CurrentUICulture, InfoCenterManager.Culture);
+    }
+
+    [Fact]
+    public unsafe void InfoCenterToolBarItemsAreDisabledAndHidden()
+    {
+        var items = ((ToolBarControl) ComponentManager.InfoCenterToolBar).Source.Items;
+        B.DisableInfoCenterItem(null, 0U, 0UL, 0L, null);
+        Assert.False(items[2].IsEnabled);
+        Assert.True(items[3].IsEnabled);
+        B.DisableRibbonItems();
+        for (int i = 0; i < items.Count; i++)
+        {
+            Assert.Equal(i < 2 || i == 7 || i >= 13 && i <= 15, items[i].IsEnabled);
+            Assert.Equal(i != 13 && i != 14, items[i].IsVisible);
+        }
+        Assert.False(ComponentManager.HelpButton.IsVisible);
+    }
+
+    [Fact]
+    public unsafe void ModuleStartsAndItsExitFunctionsRunOnceAtUnload()
+    {
+        Assert.True(B.IsLoaderReady());
+        Assert.True(B.StringManager != null);
+        B._atexit_m(&CountExit);
+        B.OnProcessUnload(null, EventArgs.Empty);
+        B.OnProcessUnload(null, EventArgs.Empty);
+        Assert.Equal(1, exitRuns);
+        Assert.True(B.StringManager == null);
+        Assert.Null(B.GetLockObject());
+    }
+
+    [Fact]
+    public void BridgeStaysInertWhenItsCoreClassIsAbsentOrCannotLoad()
+    {
+        foreach (string typeName in new[] { "Autodesk.DesignReview.Core.Absent", "Autodesk.DesignReview.Core.DesignReviewRibbon" })
+        {
+            CoreBridge bridge = new CoreBridge(typeName);
+            Assert.Null(bridge.Call("Load"));
+            Assert.Null(bridge.Get("Width"));
+            bridge.Set("Width", 10.0);
+        }
+    }
+
+    [Fact]
+    public void FailingStartRaisesModuleLoadExceptionWithTheStagesMessage()
+    {
+        // A domain holding the part without its Windows API stand-in: the start's first stage fails.
+        string dir = Path.Combine(Path.GetTempPath(), "bridge-start-" + Guid.NewGuid());
+        Directory.CreateDirectory(dir);
+        File.Copy(typeof(B).Assembly.Location, Path.Combine(dir, "b.dll"));
+        File.WriteAllText(Path.Combine(dir, "b.dll.config"), "<configuration><dllmap dll=\"KERNEL32.dll\" target=\"libabsent.so\" /></configuration>");
+        AppDomain domain = AppDomain.CreateDomain("failing start", null, new AppDomainSetup { ApplicationBase = dir });
+        try
+        {
+            Exception e = Assert.ThrowsAny<Exception>(() => domain.CreateInstance("b", "Module1", false, BindingFlags.Instance | BindingFlags.Public, null, null, null, null));
+            while (e != null && !(e is bridge::b.ModuleLoadException))
+                e = e.InnerException;
+            Assert.NotNull(e);
+            Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", e.Message);
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+            Directory.Delete(dir, true);
+        }
+    }
+}
