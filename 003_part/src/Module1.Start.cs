@@ -47,7 +47,7 @@ internal partial class Module1
 	// list, the unload registration.
 	internal static unsafe void mh(LanguageSupport* t)
 	{
-		if (lp() && !ep)
+		if (!ep)
 		{
 			InitializeDefaultAppDomain(t);
 		}

@@ -1,0 +1,238 @@
+extern alias part;
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Xunit;
+using M = part::Module1;
+using AdTaskDialog = part::AdTaskDialog;
+using AdActiveTaskDialog = part::AdActiveTaskDialog;
+using AdHideableDialogSettingsDictionary = part::AdHideableDialogSettingsDictionary;
+using AdTaskDialogVerificationHandler = part::AdTaskDialogVerificationHandler;
+using LanguageSupport = part::LanguageSupport;
+using _TASKDIALOG_BUTTON = part::_TASKDIALOG_BUTTON;
+
+public unsafe class TaskDialogTests
+{
+    private delegate void Callback(AdTaskDialog* dialog, uint notification, ulong wParam, long lParam);
+
+    // Answers the dialog titled title once it is shown: a timer of the test's thread finds its form.
+    private static void WhenShown(string title, Action<Form> answer)
+    {
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
+            if (form != null)
+            {
+                timer.Dispose();
+                form.BeginInvoke(new Action(() => answer(form))); // after the form's Shown
+
+            }
+        };
+        timer.Start();
+    }
+
+    private static T Find<T>(Control parent, string text) where T : Control
+    {
+        foreach (Control c in parent.Controls)
+        {
+            if (c is T t && c.Text == text)
+                return t;
+            T inner = Find<T>(c, text);
+            if (inner != null)
+                return inner;
+        }
+        return null;
+    }
+
+    // The dialog stays where it was made (its implementation keeps its address).
+    private static void NewDialog(AdTaskDialog* dialog, string title, params string[] buttons)
+    {
+        M.NewTaskDialog(dialog);
+        fixed (char* t = title, content = "content", verification = "Always")
+        {
+            if (title != null)
+                M.SetWindowTitle(dialog, t);
+            M.SetContent(dialog, content);
+            M.SetVerificationFlagText(dialog, verification);
+        }
+        _TASKDIALOG_BUTTON* b = stackalloc _TASKDIALOG_BUTTON[buttons.Length];
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            b[i].nButtonID = 101 + i;
+            b[i].pszButtonText = (char*) Marshal.StringToHGlobalUni(buttons[i]);
+        }
+        M.SetCustomButtons(dialog, b, buttons.Length);
+    }
+
+    [Fact]
+    public void DialogReturnsPressedButtonVerificationAndRadioChoice()
+    {
+        AdTaskDialog dialog;
+        NewDialog(&dialog, "job13", "Save", "Discard");
+        _TASKDIALOG_BUTTON* radio = stackalloc _TASKDIALOG_BUTTON[2];
+        radio[0].nButtonID = 201;
+        radio[0].pszButtonText = (char*) Marshal.StringToHGlobalUni("Sheet");
+        radio[1].nButtonID = 202;
+        radio[1].pszButtonText = (char*) Marshal.StringToHGlobalUni("Model");
+        M.SetButtons(&dialog, radio, 2);
+        M.SetCommonButtons(&dialog, 8);
+        string content = null;
+        WhenShown("job13", form =>
+        {
+            content = Find<Label>(form, "content")?.Text;
+            Find<RadioButton>(form, "Model").Checked = true;
+            Find<CheckBox>(form, "Always").Checked = true;
+            Find<Button>(form, "Discard").PerformClick();
+        });
+        bool verified;
+        int choice;
+        Assert.Equal(102, M.DoModal(&dialog, null, &verified, &choice));
+        Assert.Equal("content", content);
+        Assert.True(verified);
+        Assert.Equal(202, choice);
+        Assert.Equal("Cancel", new string(M.GetCommonButtonLabel(&dialog)));
+        M.DeleteTaskDialog(&dialog);
+        Assert.Equal(0L, *(long*) &dialog);
+    }
+
+    [Fact]
+    public void CallbackChangesTheShownDialog()
+    {
+        AdTaskDialog dialog;
+        NewDialog(&dialog, "job14", "Save", "Discard");
+        int clicks = 0;
+        Callback callback = (d, notification, wParam, lParam) =>
+        {
+            AdActiveTaskDialog context;
+            M.NewTaskDialogContext(&context);
+            if (notification == 0)
+                fixed (char* content = "changed", instruction = "new instruction")
+                {
+                    Assert.True(M.SetActiveContent(&context, content));
+                    Assert.True(M.SetActiveMainInstruction(&context, instruction));
+                    M.SetActiveButtonEnabled(&context, 101, false);
+                    M.SetActiveVerificationFlagChecked(&context, true, false);
+                }
+            else if (notification == 2 && clicks++ == 0)
+                M.SetReturnValue(d, 1); // keeps the dialog open
+        };
+        M.SetCallbackData(&dialog, (long) Marshal.GetFunctionPointerForDelegate(callback));
+        bool saveEnabled = true, changed = false;
+        WhenShown("job14", form =>
+        {
+            changed = Find<Label>(form, "changed") != null && Find<Label>(form, "new instruction") != null;
+            saveEnabled = Find<Button>(form, "Save").Enabled;
+            Find<Button>(form, "Discard").PerformClick();
+            Find<Button>(form, "Discard").PerformClick();
+        });
+        bool verified;
+        int choice;
+        Assert.Equal(102, M.DoModal(&dialog, null, &verified, &choice));
+        GC.KeepAlive(callback);
+        Assert.True(changed);
+        Assert.False(saveEnabled);
+        Assert.True(verified);
+        Assert.Equal(2, clicks);
+        M.DeleteTaskDialog(&dialog);
+    }
+
+    [Fact]
+    public void ContextWithoutShownDialogChangesNothing()
+    {
+        AdActiveTaskDialog context;
+        M.NewTaskDialogContext(&context);
+        fixed (char* text = "x")
+        {
+            Assert.False(M.SetActiveContent(&context, text));
+            Assert.False(M.SetActiveMainInstruction(&context, text));
+        }
+    }
+
+    [Fact]
+    public void DialogWithoutTitleOrIconShowsTheDefaults()
+    {
+        Icon icon = SystemIcons.Warning;
+        fixed (char* title = "job15")
+            Assert.Equal(1, M.SetDefaultWindowTitle(title));
+        Assert.Equal(1, M.SetDefaultWindowIcon((part::HICON__*) icon.Handle));
+        AdTaskDialog dialog;
+        NewDialog(&dialog, null, "OK");
+        bool showsIcon = false;
+        WhenShown("job15", form =>
+        {
+            showsIcon = form.ShowIcon && form.Icon.Handle == icon.Handle;
+            Find<Button>(form, "OK").PerformClick();
+        });
+        Assert.Equal(101, M.DoModal(&dialog, null));
+        Assert.True(showsIcon);
+        M.DeleteTaskDialog(&dialog);
+    }
+
+    [Fact]
+    public void HideableDialogSettingsKeepTheirValues()
+    {
+        AdHideableDialogSettingsDictionary* settings = M.GetHideableDialogSettings();
+        Assert.True(settings == M.GetHideableDialogSettings());
+        fixed (char* id = "job16", title = "Title", unknown = "unknown", empty = "")
+        {
+            Assert.True(M.AddHideableDialog(settings, id, title, null, null, null));
+            Assert.True(M.HasHideableDialog(settings, id));
+            Assert.True(M.SetHideableDialogResult(settings, id, 6));
+            Assert.Equal(6, M.GetHideableDialogResult(settings, id));
+            Assert.True(M.SetHideableDialogCategory(settings, id, title));
+            var entry = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary["job16"];
+            Assert.Equal(new[] { "Title", "Title", null, null }, new[] { entry.Title, entry.Category, entry.Application, entry.Preview });
+
+            Assert.False(M.HasHideableDialog(settings, unknown));
+            Assert.Equal(0, M.GetHideableDialogResult(settings, unknown));
+            Assert.False(M.SetHideableDialogResult(settings, unknown, 1));
+            Assert.False(M.SetHideableDialogPreview(settings, unknown, title));
+            Assert.False(M.AddHideableDialog(settings, empty, title, null, null, null));
+            Assert.False(M.HasHideableDialog(settings, empty));
+        }
+    }
+
+    [Fact]
+    public void VerificationHandlerIsKept()
+    {
+        AdTaskDialogVerificationHandler handler;
+        M.AdSetTaskDialogVerificationHandler(&handler);
+        Assert.True(&handler == M.AdGetTaskDialogVerificationHandler());
+        M.AdSetTaskDialogVerificationHandler(null);
+    }
+
+    [Fact]
+    public void ModuleStartsAndUnloadsOnce()
+    {
+        Assert.Equal(1, M.moduleInitialized);
+        Assert.True(M.en && M.ep);
+        Assert.Contains(part::b.ModuleUninitializer._ModuleUninitializer.Cast<EventHandler>(), h => h.Method.Name == "DomainUnload");
+
+        // A start that fails in a stage raises ModuleLoadException with that stage's message.
+        M.appDomainProgress = part::Progress.Started;
+        LanguageSupport language;
+        M.ConstructLanguageSupport(&language);
+        Exception failure = null;
+        try
+        {
+            M.InitializeLanguageSupport(&language);
+        }
+        catch (Exception e)
+        {
+            failure = e;
+        }
+        M.DestructLanguageSupport(&language);
+        M.ResetAppDomainProgress();
+        Assert.Equal("b.ModuleLoadException", failure?.GetType().FullName);
+        Assert.Equal("The C++ module failed to load during appdomain initialization.\n", failure.Message);
+
+        M.DomainUnload(null, EventArgs.Empty);
+        Assert.True(M.fh == null && M.__onexitbegin_app_domain == null && !M.ep);
+        M.ep = true;
+        M.DomainUnload(null, EventArgs.Empty);
+        Assert.True(M.ep);
+    }
+}
