@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 dotnet build DesignReview.slnx -v q -nologo
 runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml test-results.xml "$@"
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none -xml test-results.xml "$@"
