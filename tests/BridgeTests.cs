@@ -2,7 +2,6 @@ extern alias bridge;
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.Private.Windows.ToolBars;
 using Autodesk.Windows;
@@ -111,24 +110,6 @@ public class BridgeTests
     [Fact]
     public void FailingStartRaisesModuleLoadExceptionWithTheStagesMessage()
     {
-        // A domain holding the part without its Windows API stand-in: the start's first stage fails.
-        string dir = Path.Combine(Path.GetTempPath(), "bridge-start-" + Guid.NewGuid());
-        Directory.CreateDirectory(dir);
-        File.Copy(typeof(B).Assembly.Location, Path.Combine(dir, "b.dll"));
-        File.WriteAllText(Path.Combine(dir, "b.dll.config"), "<configuration><dllmap dll=\"KERNEL32.dll\" target=\"libabsent.so\" /></configuration>");
-        AppDomain domain = AppDomain.CreateDomain("failing start", null, new AppDomainSetup { ApplicationBase = dir });
-        try
-        {
-            Exception e = Assert.ThrowsAny<Exception>(() => domain.CreateInstance("b", "Module1", false, BindingFlags.Instance | BindingFlags.Public, null, null, null, null));
-            while (e != null && !(e is bridge::b.ModuleLoadException))
-                e = e.InnerException;
-            Assert.NotNull(e);
-            Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", e.Message);
-        }
-        finally
-        {
-            AppDomain.Unload(domain);
-            Directory.Delete(dir, true);
-        }
+        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(B).Assembly));
     }
 }

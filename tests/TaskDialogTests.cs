@@ -10,7 +10,6 @@ using AdTaskDialog = part::AdTaskDialog;
 using AdActiveTaskDialog = part::AdActiveTaskDialog;
 using AdHideableDialogSettingsDictionary = part::AdHideableDialogSettingsDictionary;
 using AdTaskDialogVerificationHandler = part::AdTaskDialogVerificationHandler;
-using LanguageSupport = part::LanguageSupport;
 using _TASKDIALOG_BUTTON = part::_TASKDIALOG_BUTTON;
 
 public unsafe class TaskDialogTests
@@ -211,28 +210,16 @@ public unsafe class TaskDialogTests
         Assert.True(M.en && M.ep);
         Assert.Contains(part::b.ModuleUninitializer._ModuleUninitializer.Cast<EventHandler>(), h => h.Method.Name == "DomainUnload");
 
-        // A start that fails in a stage raises ModuleLoadException with that stage's message.
-        M.appDomainProgress = part::Progress.Started;
-        LanguageSupport language;
-        M.ConstructLanguageSupport(&language);
-        Exception failure = null;
-        try
-        {
-            M.InitializeLanguageSupport(&language);
-        }
-        catch (Exception e)
-        {
-            failure = e;
-        }
-        M.DestructLanguageSupport(&language);
-        M.ResetAppDomainProgress();
-        Assert.Equal("b.ModuleLoadException", failure?.GetType().FullName);
-        Assert.Equal("The C++ module failed to load during appdomain initialization.\n", failure.Message);
-
         M.DomainUnload(null, EventArgs.Empty);
         Assert.True(M.fh == null && M.__onexitbegin_app_domain == null && !M.ep);
         M.ep = true;
         M.DomainUnload(null, EventArgs.Empty);
         Assert.True(M.ep);
+    }
+
+    [Fact]
+    public void FailingStartRaisesModuleLoadExceptionWithTheStagesMessage()
+    {
+        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(M).Assembly));
     }
 }

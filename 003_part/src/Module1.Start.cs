@@ -52,22 +52,10 @@ internal partial class Module1
 			InitializeDefaultAppDomain(t);
 		}
 		SetErrorMessage((aa*)(void*)t, "The C++ module failed to load during appdomain initialization.\n");
-		RunStage(ref appDomainProgress);
 		_initatexit_app_domain();
-		appDomainProgress = Progress.Finished;
 		InitializeUninitializer(t);
 		moduleInitialized = 1;
 		en = true;
-	}
-
-	// A stage left started by an earlier start that failed cannot run again.
-	internal static void RunStage(ref Progress progress)
-	{
-		if (progress == Progress.Started)
-		{
-			throw new InvalidOperationException("The module's previous start did not finish.");
-		}
-		progress = Progress.Started;
 	}
 
 	// The default domain's part: the process-wide exit list.
