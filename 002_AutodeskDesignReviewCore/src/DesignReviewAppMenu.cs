@@ -11,7 +11,7 @@ namespace Autodesk.DesignReview.Core
     // pinned or unpinned by the user raises DocumentItemPinChanged.
     public class DesignReviewAppMenu
     {
-        private ApplicationMenu m_menu = RibbonContent.LoadDefault().ApplicationMenu;
+        internal ApplicationMenu m_menu = RibbonContent.LoadDefault().ApplicationMenu;
         private List<RibbonDocumentItem> m_recentDocuments = new List<RibbonDocumentItem>();
 
         public event DocumentItemPinChangedEventHandler DocumentItemPinChanged;

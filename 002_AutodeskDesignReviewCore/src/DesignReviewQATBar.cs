@@ -8,7 +8,7 @@ namespace Autodesk.DesignReview.Core
     // executed on it raises CommandExecute.
     public class DesignReviewQATBar
     {
-        private QuickAccessToolBar m_toolBar = new QuickAccessToolBar();
+        internal QuickAccessToolBar m_toolBar = new QuickAccessToolBar();
 
         public event ExecuteCommandEventHandler CommandExecute;
 

@@ -10,7 +10,7 @@ namespace Autodesk.DesignReview.Core
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
-    using System.Xaml;
+    using System.Xml;
     using Autodesk.Windows;
 
     // The ribbon: a WPF element holding the UI library's ribbon control. Its size changes raise
@@ -67,12 +67,12 @@ namespace Autodesk.DesignReview.Core
 
         public void Load(string file)
         {
-            SetRibbon((RibbonControl)XamlServices.Load(file));
+            SetRibbon(RibbonContent.Load(XmlReader.Create(file)));
         }
 
         public void LoadRibbonContent(string ribbonContent)
         {
-            SetRibbon((RibbonControl)XamlServices.Parse(ribbonContent));
+            SetRibbon(RibbonContent.Load(XmlReader.Create(new StringReader(ribbonContent))));
         }
 
         // The state: the active tab on the first line, then one line per tab: id=visible.

@@ -4,6 +4,7 @@ namespace Autodesk.DesignReview.Core
     using System.IO;
     using System.Linq;
     using System.Xaml;
+    using System.Xml;
     using Autodesk.Windows;
 
     // Reads ribbon content (XAML of the UI library's ribbon classes) and finds its items.
@@ -12,7 +13,15 @@ namespace Autodesk.DesignReview.Core
         internal static RibbonControl LoadDefault()
         {
             using (Stream stream = typeof(RibbonContent).Assembly.GetManifestResourceStream("DefaultContent.xaml"))
-                return (RibbonControl)XamlServices.Load(stream);
+                return Load(XmlReader.Create(stream));
+        }
+
+        // Content is in the UI library's XAML namespace; the schema holds that library alone (Mono's
+        // schema of all loaded assemblies fails on WindowsBase's namespaces).
+        internal static RibbonControl Load(XmlReader xml)
+        {
+            XamlSchemaContext schema = new XamlSchemaContext(new[] { typeof(RibbonControl).Assembly });
+            return (RibbonControl)XamlServices.Load(new XamlXmlReader(xml, schema));
         }
 
         internal static IEnumerable<RibbonItem> Items(RibbonControl ribbon)

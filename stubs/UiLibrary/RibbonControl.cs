@@ -1,8 +1,10 @@
 // Stand-in for the maker's UI library (not available here): the ribbon control with its tabs,
-// panels, quick access toolbar and application menu. Plain classes, no WPF.
+// panels, quick access toolbar and application menu, and its XAML namespace. Plain classes, no WPF.
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Markup;
+
+[assembly: XmlnsDefinition("urn:ui-library-ribbon", "Autodesk.Windows")]
 
 namespace Autodesk.Windows
 {
