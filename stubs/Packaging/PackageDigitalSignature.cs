@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
-using System.Text;
 using System.Xml;
 
 namespace System.IO.Packaging
@@ -43,7 +42,11 @@ namespace System.IO.Packaging
             {
                 foreach (PackageRelationship r in SignaturePart.GetRelationshipsByType(PackageDigitalSignatureManager.CertificateType))
                     using (Stream s = package.GetPart(PackUriHelper.ResolvePartUri(SignaturePart.Uri, r.TargetUri)).GetStream(FileMode.Open, FileAccess.Read))
-                        return new X509Certificate2(ReadAll(s));
+                    {
+                        MemoryStream m = new MemoryStream();
+                        s.CopyTo(m);
+                        return new X509Certificate2(m.ToArray());
+                    }
                 foreach (KeyInfoX509Data data in signedXml.KeyInfo.OfType<KeyInfoX509Data>())
                     return (X509Certificate2) data.Certificates[0];
                 return null;
@@ -65,7 +68,7 @@ namespace System.IO.Packaging
                 if (!package.PartExists(partUri))
                     return VerifyResult.ReferenceNotFound;
                 PackagePart part = package.GetPart(partUri);
-                if (part.ContentType != uri[1] || Digest(package, part) != reference.InnerText)
+                if (part.ContentType != uri[1] || Digest(part) != reference.InnerText)
                     return VerifyResult.InvalidSignature;
             }
             return VerifyResult.Success;
@@ -76,32 +79,12 @@ namespace System.IO.Packaging
             return reference.GetAttribute("URI").Split(new[] { "?ContentType=" }, StringSplitOptions.None);
         }
 
-        private static byte[] ReadAll(Stream s)
+        // SHA-256 of a part's bytes.
+        internal static string Digest(PackagePart part)
         {
-            MemoryStream m = new MemoryStream();
-            s.CopyTo(m);
-            return m.ToArray();
-        }
-
-        // SHA-256 of a part's bytes; a relationship part by its relationships (the bytes of one are
-        // written only when the package is flushed).
-        internal static string Digest(Package package, PackagePart part)
-        {
-            byte[] data;
-            if (PackUriHelper.IsRelationshipPartUri(part.Uri))
-            {
-                PackageRelationshipCollection relationships = package.GetRelationships();
-                foreach (PackagePart source in package.GetParts())
-                    if (!PackUriHelper.IsRelationshipPartUri(source.Uri) && PackUriHelper.ComparePartUri(PackUriHelper.GetRelationshipPartUri(source.Uri), part.Uri) == 0)
-                        relationships = source.GetRelationships();
-                data = Encoding.UTF8.GetBytes(string.Join("\n", relationships.OrderBy(r => r.Id, StringComparer.Ordinal)
-                    .Select(r => r.Id + " " + r.RelationshipType + " " + r.TargetUri + " " + r.TargetMode)));
-            }
-            else
-                using (Stream s = part.GetStream(FileMode.Open, FileAccess.Read))
-                    data = ReadAll(s);
+            using (Stream s = part.GetStream(FileMode.Open, FileAccess.Read))
             using (SHA256 sha = SHA256.Create())
-                return Convert.ToBase64String(sha.ComputeHash(data));
+                return Convert.ToBase64String(sha.ComputeHash(s));
         }
     }
 }

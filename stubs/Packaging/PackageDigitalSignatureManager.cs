@@ -13,7 +13,9 @@ namespace System.IO.Packaging
 {
     public sealed class PackageDigitalSignatureManager
     {
-        private const string Services = "/package/services/digital-signature/";
+        // The origin and signature parts sit at the package root: Mono's IsRelationshipPartUri
+        // knows only /_rels/ relationship parts, and the bridge's check for unsigned parts skips
+        // relationship parts by it.
         private const string RelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/";
         internal const string SignatureType = RelationshipType + "signature";
         internal const string CertificateType = RelationshipType + "certificate";
@@ -33,7 +35,7 @@ namespace System.IO.Packaging
             {
                 foreach (PackageRelationship r in package.GetRelationshipsByType(RelationshipType + "origin"))
                     return PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), r.TargetUri);
-                return new Uri(Services + "origin.psdsor", UriKind.Relative);
+                return new Uri("/origin.psdsor", UriKind.Relative);
             }
         }
 
@@ -56,8 +58,8 @@ namespace System.IO.Packaging
         }
 
         // Digests each part (bytes and content type) into a manifest and signs it with the
-        // certificate's private key; the origin part, the signature part and (by CertificateOption)
-        // the certificate part are joined by relationships before the parts are digested.
+        // certificate's private key in a new signature part, which the origin part names; the
+        // certificate goes into its own part or into the signature, as CertificateOption says.
         public PackageDigitalSignature Sign(IEnumerable<Uri> parts, X509Certificate certificate)
         {
             X509Certificate2 signer = certificate as X509Certificate2 ?? new X509Certificate2(certificate);
@@ -67,14 +69,14 @@ namespace System.IO.Packaging
                 package.CreatePart(origin, "application/vnd.openxmlformats-package.digital-signature-origin");
                 package.CreateRelationship(origin, TargetMode.Internal, RelationshipType + "origin");
             }
-            PackagePart signaturePart = package.CreatePart(new Uri(Services + "xml-signature/" + Guid.NewGuid().ToString("N") + ".psdsxs", UriKind.Relative),
+            PackagePart signaturePart = package.CreatePart(new Uri("/" + Guid.NewGuid().ToString("N") + ".psdsxs", UriKind.Relative),
                 "application/vnd.openxmlformats-package.digital-signature-xmlsignature+xml");
             package.GetPart(origin).CreateRelationship(signaturePart.Uri, TargetMode.Internal, SignatureType);
 
             SignedXml signedXml = new SignedXml();
             if (CertificateOption == CertificateEmbeddingOption.InCertificatePart)
             {
-                Uri certificateUri = new Uri(Services + "certificate/" + signer.Thumbprint + ".cer", UriKind.Relative);
+                Uri certificateUri = new Uri("/package/services/digital-signature/certificate/" + signer.Thumbprint + ".cer", UriKind.Relative);
                 if (!package.PartExists(certificateUri))
                     using (Stream s = package.CreatePart(certificateUri, "application/vnd.openxmlformats-package.digital-signature-certificate").GetStream())
                         s.Write(signer.RawData, 0, signer.RawData.Length);
@@ -90,7 +92,7 @@ namespace System.IO.Packaging
                 PackagePart part = package.GetPart(uri);
                 XmlElement reference = document.CreateElement("Reference", SignedXml.XmlDsigNamespaceUrl);
                 reference.SetAttribute("URI", part.Uri + "?ContentType=" + part.ContentType);
-                reference.InnerText = PackageDigitalSignature.Digest(package, part);
+                reference.InnerText = PackageDigitalSignature.Digest(part);
                 manifest.AppendChild(reference);
             }
             signedXml.AddObject(new DataObject("idPackageObject", null, null, manifest));

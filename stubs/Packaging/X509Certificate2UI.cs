@@ -32,6 +32,8 @@ namespace System.Security.Cryptography.X509Certificates
             X509Certificate2[] all = certificates.Cast<X509Certificate2>().ToArray();
             ListBox list = new ListBox { Dock = DockStyle.Fill, SelectionMode = selectionFlag == X509SelectionFlag.MultiSelection ? SelectionMode.MultiExtended : SelectionMode.One };
             list.Items.AddRange(all.Select(c => (object) (c.GetNameInfo(X509NameType.SimpleName, false) + " | " + c.GetNameInfo(X509NameType.SimpleName, true) + " | " + c.NotAfter.ToShortDateString())).ToArray());
+            if (all.Length > 0)
+                list.SelectedIndex = 0;
             X509Certificate2Collection chosen = new X509Certificate2Collection();
             using (Form form = NewDialog(title, list, new Button { Text = "OK", DialogResult = DialogResult.OK }, new Button { Text = "Cancel", DialogResult = DialogResult.Cancel }))
             {
