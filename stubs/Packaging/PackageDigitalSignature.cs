@@ -25,7 +25,7 @@ namespace System.IO.Packaging
                 document.Load(s);
             signedXml = new SignedXml(document);
             signedXml.LoadXml(document.DocumentElement);
-            references = document.GetElementsByTagName("Manifest", SignedXml.XmlDsigNamespaceUrl)[0].ChildNodes;
+            references = signedXml.GetIdElement(document, "idPackageObject")["Manifest", SignedXml.XmlDsigNamespaceUrl].ChildNodes;
         }
 
         public PackagePart SignaturePart { get; }

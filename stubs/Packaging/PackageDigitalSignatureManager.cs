@@ -13,9 +13,6 @@ namespace System.IO.Packaging
 {
     public sealed class PackageDigitalSignatureManager
     {
-        // The origin and signature parts sit at the package root: Mono's IsRelationshipPartUri
-        // knows only /_rels/ relationship parts, and the bridge's check for unsigned parts skips
-        // relationship parts by it.
         private const string RelationshipType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/";
         internal const string SignatureType = RelationshipType + "signature";
         internal const string CertificateType = RelationshipType + "certificate";
@@ -29,6 +26,9 @@ namespace System.IO.Packaging
 
         public CertificateEmbeddingOption CertificateOption { get; set; }
 
+        // The origin and signature parts (so their relationship parts too) sit at the package root:
+        // Mono's IsRelationshipPartUri knows only /_rels/ relationship parts, and the bridge's
+        // check for unsigned parts skips relationship parts by it.
         public Uri SignatureOrigin
         {
             get
