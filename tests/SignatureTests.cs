@@ -61,21 +61,14 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         }
     }
 
-    // Answers the dialog titled title as a user would, once it shows.
+    // Answers the dialog titled title as a user would, once it shows, and presses its accept button.
     private static void WhenShown(string title, Action<Form> answer)
     {
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        User.WhenShown(title, form =>
         {
-            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
-            if (form != null)
-            {
-                timer.Dispose();
-                answer(form);
-                ((Button) form.AcceptButton).PerformClick();
-            }
-        };
-        timer.Start();
+            answer(form);
+            ((Button) form.AcceptButton).PerformClick();
+        });
     }
 
     private string NewPackage(string name)

@@ -16,23 +16,6 @@ public unsafe class TaskDialogTests
 {
     private delegate void Callback(AdTaskDialog* dialog, uint notification, ulong wParam, long lParam);
 
-    // Answers the dialog titled title once it is shown: a timer of the test's thread finds its form.
-    private static void WhenShown(string title, Action<Form> answer)
-    {
-        Timer timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
-            if (form != null)
-            {
-                timer.Dispose();
-                form.BeginInvoke(new Action(() => answer(form))); // after the form's Shown
-
-            }
-        };
-        timer.Start();
-    }
-
     private static T Find<T>(Control parent, string text) where T : Control
     {
         foreach (Control c in parent.Controls)
@@ -79,7 +62,7 @@ public unsafe class TaskDialogTests
         M.SetButtons(&dialog, radio, 2);
         M.SetCommonButtons(&dialog, 8);
         string content = null;
-        WhenShown("job13", form =>
+        User.WhenShown("job13", form =>
         {
             content = Find<Label>(form, "content")?.Text;
             Find<RadioButton>(form, "Model").Checked = true;
@@ -120,7 +103,7 @@ public unsafe class TaskDialogTests
         };
         M.SetCallbackData(&dialog, (long) Marshal.GetFunctionPointerForDelegate(callback));
         bool saveEnabled = true, changed = false;
-        WhenShown("job14", form =>
+        User.WhenShown("job14", form =>
         {
             changed = Find<Label>(form, "changed") != null && Find<Label>(form, "new instruction") != null;
             saveEnabled = Find<Button>(form, "Save").Enabled;
@@ -160,7 +143,7 @@ public unsafe class TaskDialogTests
         AdTaskDialog dialog;
         NewDialog(&dialog, null, "OK");
         bool showsIcon = false;
-        WhenShown("job15", form =>
+        User.WhenShown("job15", form =>
         {
             showsIcon = form.ShowIcon && form.Icon.Handle == icon.Handle;
             Find<Button>(form, "OK").PerformClick();

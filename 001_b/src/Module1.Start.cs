@@ -2,15 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-namespace System.Runtime.CompilerServices
-{
-  // net48 lacks it; the compiler recognises it by name.
-  [AttributeUsage(AttributeTargets.Method, Inherited = false)]
-  internal sealed class ModuleInitializerAttribute : Attribute
-  {
-  }
-}
-
 internal partial class Module1
 {
   [FixedAddressValueType]
