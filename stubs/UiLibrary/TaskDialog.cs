@@ -64,7 +64,6 @@ namespace Autodesk.Windows
         public TaskDialogNotification Notification { get; internal set; }
         // The button or radio button clicked, 1 when the verification check box was checked.
         public int ButtonId { get; internal set; }
-        public string Hyperlink { get; internal set; }
     }
 
     public delegate bool TaskDialogCallback(ActiveTaskDialog taskDialog, TaskDialogCallbackArgs args, object callbackData);
@@ -218,7 +217,7 @@ namespace Autodesk.Windows
                     if (link != null)
                     {
                         LinkLabel label = new LinkLabel { AutoSize = true, Text = link };
-                        label.LinkClicked += (s, a) => Notify(TaskDialogNotification.HyperlinkClicked, 0, link);
+                        label.LinkClicked += (s, a) => Notify(TaskDialogNotification.HyperlinkClicked, 0);
                         body.Controls.Add(label);
                     }
                 if (dialog.FooterIcon != null && dialog.ShowFooterIcon)
@@ -242,9 +241,9 @@ namespace Autodesk.Windows
                 row.Controls.Add(button);
             }
 
-            private bool Notify(TaskDialogNotification notification, int buttonId, string hyperlink = null)
+            private bool Notify(TaskDialogNotification notification, int buttonId)
             {
-                TaskDialogCallbackArgs args = new TaskDialogCallbackArgs { Notification = notification, ButtonId = buttonId, Hyperlink = hyperlink };
+                TaskDialogCallbackArgs args = new TaskDialogCallbackArgs { Notification = notification, ButtonId = buttonId };
                 return dialog.Callback != null && dialog.Callback(active, args, dialog.CallbackData);
             }
 
