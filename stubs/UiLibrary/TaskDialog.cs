@@ -171,7 +171,7 @@ namespace Autodesk.Windows
                 AutoSize = true;
                 AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 StartPosition = FormStartPosition.CenterParent;
-                FlowLayoutPanel body = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(10) };
+                FlowLayoutPanel body = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Padding = new Padding(10) };
                 Controls.Add(body);
                 if (dialog.MainIcon != null)
                     body.Controls.Add(new PictureBox { Image = dialog.MainIcon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize });
@@ -197,7 +197,7 @@ namespace Autodesk.Windows
                     r.CheckedChanged += (s, a) => { if (r.Checked) { Radio = radio.Id; Notify(TaskDialogNotification.RadioButtonClicked, radio.Id); } };
                     body.Controls.Add(r);
                 }
-                FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true };
+                FlowLayoutPanel row = new FlowLayoutPanel { WrapContents = false, AutoSize = true };
                 foreach (TaskDialogButton button in dialog.Buttons)
                     AddButton(row, button.Id, button.Text);
                 foreach ((TaskDialogCommonButtons flag, int id) in CommonIds)
