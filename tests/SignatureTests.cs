@@ -136,7 +136,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         string file = NewPackage("signed.dwfx");
         Assert.Equal(0, Sign(file));
         Assert.Equal("0 True", Validate(file));
-        Assert.Equal("0 Signature Test 33 True True", Read(file)); // self-signed: UntrustedRoot | 1
+        Assert.Equal("0 Signature Test 1 True True", Read(file)); // self-signed: UntrustedRoot
 
         string shown = null;
         WithSignatures(d =>
@@ -170,8 +170,12 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         Change(added, p => p.CreatePart(new Uri("/extra.xml", UriKind.Relative), "text/xml"));
 
         Assert.Equal("0 False", Validate(changed));
-        Assert.Equal("-7 Signature Test 33 True False", Read(changed));
-        Assert.Equal("0 Signature Test 33 True False", Read(added));
+        Assert.Equal("-7 Signature Test 1 True False", Read(changed));
+        Assert.Equal("0 Signature Test 1 True False", Read(added));
+
+        // A later valid signature leaves the earlier one's failure standing.
+        Assert.Equal(0, Sign(changed));
+        Assert.Equal("0 False", Validate(changed));
     }
 
     [Fact]
@@ -202,7 +206,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         Assert.Equal(0, Sign(file));
         Change(file, p => p.CreatePart(new Uri("/extra.xml", UriKind.Relative), "text/xml"));
         Assert.Equal(0, Sign(file, true));
-        Assert.Equal("0 Signature Test 33 True True", Read(file));
+        Assert.Equal("0 Signature Test 1 True True", Read(file));
         Change(file, p => Assert.Single(p.GetParts(), part => part.Uri.OriginalString.EndsWith(".psdsxs")));
     }
 

@@ -133,6 +133,7 @@ public partial class ManagedDigitalSignatureRef : MarshalByRefObject, IDisposabl
                     {
 						Trace.WriteLine("Verify signature FAILED!");
                         m_signatureValid = false;
+                        break;
                     }
                     else
                         m_signatureValid = true;
@@ -209,22 +210,22 @@ public partial class ManagedDigitalSignatureRef : MarshalByRefObject, IDisposabl
 				Trace.WriteLine("ZipPackage exception: closing package");
                 package.Close();
             }
-            Trace.WriteLine("ZipPackage exception {0}", ee.Message);
+            Trace.WriteLine("ZipPackage exception " + ee.Message);
             return -4;
         }
 
-        int partCount = 0;
-        IEnumerator<PackagePart> pe1 = package.GetParts().GetEnumerator();
-        if (pe1.MoveNext())
-        {
-            do
-            {
-                partCount++;
-            } while (pe1.MoveNext());
-        }
         int err = 0;
         try
         {
+            int partCount = 0;
+            IEnumerator<PackagePart> pe1 = package.GetParts().GetEnumerator();
+            if (pe1.MoveNext())
+            {
+                do
+                {
+                    partCount++;
+                } while (pe1.MoveNext());
+            }
             PackageDigitalSignatureManager manager = new PackageDigitalSignatureManager(package);
 			Trace.WriteLine("Checking if signed");
             bool isOk = manager.IsSigned;
@@ -403,7 +404,7 @@ public partial class ManagedDigitalSignatureRef : MarshalByRefObject, IDisposabl
         }
         catch (Exception ee)
         {
-            Trace.WriteLine("ZipPackage exception {0}", ee.Message);
+            Trace.WriteLine("ZipPackage exception " + ee.Message);
             return -4;
         }
 
@@ -651,7 +652,7 @@ public partial class ManagedDigitalSignatureRef : MarshalByRefObject, IDisposabl
     
     public int _processValidationErrorFlag(Enum flags)
     {
-        int error = (int) ((X509ChainStatusFlags) flags);
+        int error = 0;
 
         X509ChainStatusFlags flag = (X509ChainStatusFlags) flags;
 
