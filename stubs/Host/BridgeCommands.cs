@@ -1,5 +1,5 @@
-// The application's calls into 001_b: the signatures object, InfoCenter's connector and toolbar,
-// the module start.
+// The application's calls into the bridge module (b): the signatures object, InfoCenter's
+// connector and toolbar, the module start.
 extern alias bridge;
 using System;
 using System.Reflection;

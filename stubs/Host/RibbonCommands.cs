@@ -1,6 +1,6 @@
-// The application's quick access toolbar and application menu (001_b's bridges over Core): the
-// bridge calls given on the command line, the resulting state, and what the viewer receives when
-// the user clicks a command or pins a recent document.
+// The application's quick access toolbar and application menu (the bridge module's bridges over
+// Core): the bridge calls given on the command line, the resulting state, and what the viewer
+// receives when the user clicks a command or pins a recent document.
 extern alias bridge;
 using System;
 using System.Reflection;

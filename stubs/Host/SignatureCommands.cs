@@ -1,5 +1,5 @@
-// The application's use of 001_b's package digital signatures: sign, validate, read and show the
-// signer's certificate, count the user's certificates.
+// The application's use of the bridge module's package digital signatures: sign, validate, read
+// and show the signer's certificate, count the user's certificates.
 extern alias bridge;
 using System;
 using System.Runtime.InteropServices;

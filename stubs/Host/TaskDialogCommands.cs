@@ -1,4 +1,4 @@
-// The application's use of 003_part: task dialogs, their default title, hideable-dialog settings.
+// The application's use of the part module: task dialogs, their default title, hideable-dialog settings.
 extern alias part;
 using System;
 using System.Runtime.InteropServices;

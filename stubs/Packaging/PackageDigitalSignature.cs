@@ -1,6 +1,6 @@
 // Stand-in for WindowsBase's System.IO.Packaging.PackageDigitalSignature (Mono's manager, which
 // hands these out, throws NotImplementedException): one signature part written by the
-// PackageDigitalSignatureManager stand-in. Only the members the bridge module (001_b) calls.
+// PackageDigitalSignatureManager stand-in. Only the members the bridge module (b) calls.
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Security.Cryptography;

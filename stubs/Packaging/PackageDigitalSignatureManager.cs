@@ -1,7 +1,7 @@
 // Stand-in for WindowsBase's System.IO.Packaging.PackageDigitalSignatureManager, which throws
 // NotImplementedException under Mono: signs package parts with SignedXml and keeps the origin,
 // signature and certificate parts with their relationships in the package. Only the members the
-// bridge module (001_b) calls.
+// bridge module (b) calls.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,6 +1,6 @@
 // Stand-in for System.Security's X509Certificate2UI, which throws NotImplementedException under
 // Mono: Windows Forms dialogs that show a certificate and let the user pick certificates from a
-// collection. Only the members the bridge module (001_b) calls.
+// collection. Only the members the bridge module (b) calls.
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
