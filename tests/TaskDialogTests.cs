@@ -190,14 +190,14 @@ public unsafe class TaskDialogTests
     public void ModuleStartsAndUnloadsOnce()
     {
         Assert.Equal(1, M.moduleInitialized);
-        Assert.True(M.en && M.ep);
+        Assert.True(M.LoaderReady && M.DefaultDomainStarted);
         Assert.Contains(part::b.ModuleUninitializer._ModuleUninitializer.Cast<EventHandler>(), h => h.Method.Name == "DomainUnload");
 
         M.DomainUnload(null, EventArgs.Empty);
-        Assert.True(M.fh == null && M.__onexitbegin_app_domain == null && !M.ep);
-        M.ep = true;
+        Assert.True(M.ExitListBegin == null && M.__onexitbegin_app_domain == null && !M.DefaultDomainStarted);
+        M.DefaultDomainStarted = true;
         M.DomainUnload(null, EventArgs.Empty);
-        Assert.True(M.ep);
+        Assert.True(M.DefaultDomainStarted);
     }
 
     [Fact]

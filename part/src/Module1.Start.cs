@@ -4,17 +4,17 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static bool ep;	// default domain started
-	internal static bool ev;	// native part started
-	internal static bool es;	// native part initialized
-	internal static bool en;	// loader ready
-	internal static int eq;		// domains holding the module
+	internal static bool DefaultDomainStarted;
+	internal static bool NativeStarted;
+	internal static bool NativeInitialized;
+	internal static bool LoaderReady;
+	internal static int DomainCount;	// domains holding the module
 	// The process exit list: begin, end (encoded), capacity. Typed void*: Mono 6.8 aborts on a
 	// field of a pointer-to-function-pointer type.
-	internal static unsafe void* fh;
-	internal static unsafe void* fl;
-	internal static ulong fi;
-	internal static unsafe AdHideableDialogSettingsDictionary* dq;
+	internal static unsafe void* ExitListBegin;
+	internal static unsafe void* ExitListEnd;
+	internal static ulong ExitListSize;
+	internal static unsafe AdHideableDialogSettingsDictionary* HideableDialogDictionary;
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 	internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
 
@@ -36,38 +36,38 @@ internal partial class Module1
 
 	// The start's stages, each under its message: the default domain's part, the domain's exit
 	// list, the unload registration.
-	internal static unsafe void mh(LanguageSupport* t)
+	internal static unsafe void InitializeModule(LanguageSupport* t)
 	{
-		if (!ep)
+		if (!DefaultDomainStarted)
 		{
 			InitializeDefaultAppDomain(t);
 		}
-		SetErrorMessage((aa*)(void*)t, "The C++ module failed to load during appdomain initialization.\n");
+		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load during appdomain initialization.\n");
 		_initatexit_app_domain();
 		InitializeUninitializer(t);
 		moduleInitialized = 1;
-		en = true;
+		LoaderReady = true;
 	}
 
 	// The default domain's part: the process-wide exit list.
-	internal static void lt()
+	internal static void InitializeDefaultAppDomain()
 	{
 		_initatexit_m();
-		ep = true;
+		DefaultDomainStarted = true;
 	}
 
-	internal static bool lp()
+	internal static bool IsInDefaultDomain()
 	{
 		return AppDomain.CurrentDomain.IsDefaultAppDomain();
 	}
 
 	// A C# module has no native initializers to run.
-	internal static bool lq()
+	internal static bool NeedsNativeInitialization()
 	{
 		return false;
 	}
 
-	internal static unsafe void mk()
+	internal static unsafe void ShutdownLastDomain()
 	{
 		NativeExitCallback(null);
 	}
@@ -79,7 +79,7 @@ internal partial class Module1
 
 	internal static unsafe void _exit_callback()
 	{
-		RunExitList(ref fh, ref fl);
+		RunExitList(ref ExitListBegin, ref ExitListEnd);
 	}
 
 	// Runs the list's functions once, the last registered first, frees the list and lets go of the
@@ -101,18 +101,18 @@ internal partial class Module1
 		ReleaseLock();
 	}
 
-	internal static object my()
+	internal static object GetLockObject()
 	{
 		ValueType handle = GetLockHandle();
 		return handle == null ? null : ((GCHandle) handle).Target;
 	}
 
-	internal static unsafe void mx(object value)
+	internal static unsafe void CreateManagedHandle(object value)
 	{
 		lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	internal static unsafe void mz()
+	internal static unsafe void FreeManagedHandle()
 	{
 		((GCHandle) GetLockHandle()).Free();
 		lockHandle = null;

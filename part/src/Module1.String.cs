@@ -3,7 +3,7 @@ using System;
 internal partial class Module1
 {
 	// Frees the string's characters and leaves it empty.
-	internal static unsafe void lg(std.n* t)
+	internal static unsafe void FreeString(std.wstring* t)
 	{
 		char* chars = t->_Myval._Bx._Ptr;
 		if (chars != null)
@@ -18,14 +18,14 @@ internal partial class Module1
 				delete(chars, bytes);
 			}
 		}
-		*t = default(std.n);
+		*t = default(std.wstring);
 	}
 
 	// Makes t a copy of _Right.
-	internal static unsafe void lc(std.n* t, std.n* _Right)
+	internal static unsafe void CopyString(std.wstring* t, std.wstring* _Right)
 	{
 		ulong size = _Right->_Myval._Mysize;
-		char* chars = AllocateChars((std.o*) t, size + 1);
+		char* chars = AllocateChars((std.allocator*) t, size + 1);
 		Buffer.MemoryCopy(_Right->_Myval._Bx._Ptr, chars, (size + 1) * 2, size * 2);
 		chars[size] = '\0';
 		t->_Myval._Bx._Ptr = chars;
@@ -34,7 +34,7 @@ internal partial class Module1
 	}
 
 	// A large block, aligned to 32 bytes; the block's start is kept just before it.
-	internal static unsafe void* kp(ulong bytes)
+	internal static unsafe void* AllocateAlignedBlock(ulong bytes)
 	{
 		void* block = @new(bytes + 39);
 		void** aligned = (void**) (((ulong) block + 39) & ~31ul);
@@ -42,7 +42,7 @@ internal partial class Module1
 		return aligned;
 	}
 
-	internal static void kx()
+	internal static void ThrowStringTooLong()
 	{
 		throw new OverflowException("The string is too long.");
 	}

@@ -15,7 +15,7 @@ internal partial class Module1
 		return (TaskDialog) GCHandle.FromIntPtr(new IntPtr(((AdTaskDialogImp*) t)->m_dialog)).Target;
 	}
 
-	internal static unsafe AdTaskDialogImp* hv(AdTaskDialogImp* t, AdTaskDialog* owner)
+	internal static unsafe AdTaskDialogImp* ConstructTaskDialogImp(AdTaskDialogImp* t, AdTaskDialog* owner)
 	{
 		*t = default(AdTaskDialogImp);
 		t->m_dialog = (long) GCHandle.ToIntPtr(GCHandle.Alloc(new TaskDialog()));
@@ -24,21 +24,21 @@ internal partial class Module1
 		return t;
 	}
 
-	internal static unsafe void hw(AdTaskDialogImp* t)
+	internal static unsafe void DestructTaskDialogImp(AdTaskDialogImp* t)
 	{
 		GCHandle.FromIntPtr(new IntPtr(t->m_dialog)).Free();
 		FreeActiveDialogHandle(&t->m_activeDialog);
-		lg(&t->m_commonButtonLabel);
+		FreeString(&t->m_commonButtonLabel);
 	}
 
-	internal static unsafe void hx(long t, int index)
+	internal static unsafe void SetDefaultButtonImp(long t, int index)
 	{
 		ToTaskDialog(t).DefaultButton = index;
 	}
 
 	// Content from a XAML resource dictionary: the text of the entry keyed pszDictKey, each
 	// {key} in it replaced by its value.
-	internal static unsafe int hz(long t, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues)
+	internal static unsafe int SetContentFromXamlImp(long t, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues)
 	{
 		XmlDocument document = new XmlDocument();
 		document.Load(new string(pszXamlFile));
@@ -58,108 +58,108 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int ib(long t, int val)
+	internal static unsafe int SetFrameShadowStateImp(long t, int val)
 	{
 		ToTaskDialog(t).FrameShadow = val != 0;
 		return 1;
 	}
 
-	internal static unsafe int ic(long t, char* pszVal)
+	internal static unsafe int SetInfoTipTextContentImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).InfoTipText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int id(long t, char* pszVal)
+	internal static unsafe int SetButtonActionLinkContentImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).ActionLinkText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int ie(long t, char* pszVal)
+	internal static unsafe int SetButtonHelpLinkContentImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).HelpLinkText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int ig(long t, int bVerification)
+	internal static unsafe int SetVerificationFlagCheckedImp(long t, int bVerification)
 	{
 		ToTaskDialog(t).VerificationFlagChecked = bVerification != 0;
 		return 1;
 	}
 
-	internal static unsafe int ih(long t, char* pszVal)
+	internal static unsafe int SetCollapsedControlTextImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).CollapsedControlText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int ii(long t, char* pszVal)
+	internal static unsafe int SetVerificationFlagTextImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).VerificationText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int ij(long t, HICON__* hIcon)
+	internal static unsafe int SetMainIconImp(long t, HICON__* hIcon)
 	{
 		ToTaskDialog(t).MainIcon = System.Drawing.Icon.FromHandle(new IntPtr(hIcon));
 		return 1;
 	}
 
-	internal static unsafe int ik(long t, char* pszVal)
+	internal static unsafe int SetMainIconFromExtractIconImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).MainIcon = System.Drawing.Icon.ExtractAssociatedIcon(new string(pszVal));
 		return 1;
 	}
 
-	internal static unsafe int il(long t, char* pszVal)
+	internal static unsafe int SetMainIconFromAssociatedSignatureFileImp(long t, char* pszVal)
 	{
-		return ik(t, pszVal);
+		return SetMainIconFromExtractIconImp(t, pszVal);
 	}
 
-	internal static unsafe int ip(long t, char* pszVal)
+	internal static unsafe int SetMainIconFromSignedFileImp(long t, char* pszVal)
 	{
-		return ik(t, pszVal);
+		return SetMainIconFromExtractIconImp(t, pszVal);
 	}
 
-	internal static unsafe int im(long t, char* pszVal)
+	internal static unsafe int SetMainInstructionImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).MainInstruction = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int io(long t, char* pszVal)
+	internal static unsafe int SetWindowTitleImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).WindowTitle = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int iq(long t, char* pszVal)
+	internal static unsafe int SetContentImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).ContentText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int ir(long t, char* pszVal)
+	internal static unsafe int SetExpandedInformationImp(long t, char* pszVal)
 	{
 		ToTaskDialog(t).ExpandedText = new string(pszVal);
 		return 1;
 	}
 
-	internal static unsafe int it(long t, int val)
+	internal static unsafe int SetFooterIconStateImp(long t, int val)
 	{
 		ToTaskDialog(t).ShowFooterIcon = val != 0;
 		return 1;
 	}
 
 	// The custom buttons: pushed, DoModal returns their id.
-	internal static unsafe int iu(long t, _TASKDIALOG_BUTTON* pButtons, int nButtons)
+	internal static unsafe int SetCustomButtonsImp(long t, _TASKDIALOG_BUTTON* pButtons, int nButtons)
 	{
 		return AddButtons(ToTaskDialog(t).Buttons, pButtons, nButtons);
 	}
 
 	// The radio buttons: the one chosen is DoModal's radio result.
-	internal static unsafe int iv(long t, _TASKDIALOG_BUTTON* pButtons, int nButtons)
+	internal static unsafe int SetButtonsImp(long t, _TASKDIALOG_BUTTON* pButtons, int nButtons)
 	{
 		return AddButtons(ToTaskDialog(t).RadioButtons, pButtons, nButtons);
 	}
@@ -174,18 +174,18 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int iw(long t, char* val, HINSTANCE__* hInstance)
+	internal static unsafe int SetMainIconFromResourceImp(long t, char* val, HINSTANCE__* hInstance)
 	{
 		HICON__* hIcon = LoadIconW(hInstance, val);
-		return hIcon == null ? 0 : ij(t, hIcon);
+		return hIcon == null ? 0 : SetMainIconImp(t, hIcon);
 	}
 
-	internal static unsafe int iw(long t, char* val)
+	internal static unsafe int SetMainIconFromResourceImp(long t, char* val)
 	{
-		return iw(t, val, null);
+		return SetMainIconFromResourceImp(t, val, null);
 	}
 
-	internal static unsafe int ix(long t, char* val, HINSTANCE__* hInstance)
+	internal static unsafe int SetFooterIconFromResourceImp(long t, char* val, HINSTANCE__* hInstance)
 	{
 		HICON__* hIcon = LoadIconW(hInstance, val);
 		if (hIcon == null)
@@ -196,25 +196,25 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int ix(long t, char* val)
+	internal static unsafe int SetFooterIconFromResourceImp(long t, char* val)
 	{
-		return ix(t, val, null);
+		return SetFooterIconFromResourceImp(t, val, null);
 	}
 
-	internal static unsafe int iy(long t, int nId)
+	internal static unsafe int SetReturnValueImp(long t, int nId)
 	{
 		((AdTaskDialogImp*) t)->m_returnValue = nId;
 		return 1;
 	}
 
-	internal static unsafe int iz(long t, int nId)
+	internal static unsafe int SetCommonButtonsImp(long t, int nId)
 	{
 		ToTaskDialog(t).CommonButtons = (TaskDialogCommonButtons) nId;
 		return 1;
 	}
 
 	// Task dialog flags (Windows' values): allow cancellation, expanded by default, verification checked.
-	internal static unsafe int ja(long t, uint nVal)
+	internal static unsafe int SetFlagsImp(long t, uint nVal)
 	{
 		TaskDialog dialog = ToTaskDialog(t);
 		dialog.AllowDialogCancellation = (nVal & 0x8u) != 0;
@@ -226,23 +226,23 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe int jd(long t, long pCallbackData)
+	internal static unsafe int SetCallbackDataImp(long t, long pCallbackData)
 	{
 		((AdTaskDialogImp*) t)->m_callback = pCallbackData;
 		return 1;
 	}
 
-	internal static unsafe int je(long t, HWND__* hParent)
+	internal static unsafe int DoModalImp(long t, HWND__* hParent)
 	{
-		return jf((AdTaskDialogImp*) t, hParent, null, null, null);
+		return ShowTaskDialog((AdTaskDialogImp*) t, hParent, null, null, null);
 	}
 
-	internal static unsafe int je(long t, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult)
+	internal static unsafe int DoModalImp(long t, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult)
 	{
-		return jf((AdTaskDialogImp*) t, hParent, bVerificationFlagChecked, nRadioButtonResult, null);
+		return ShowTaskDialog((AdTaskDialogImp*) t, hParent, bVerificationFlagChecked, nRadioButtonResult, null);
 	}
 
-	internal static unsafe int jf(AdTaskDialogImp* t, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult, bool* bExtraCheckBoxChecked)
+	internal static unsafe int ShowTaskDialog(AdTaskDialogImp* t, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult, bool* bExtraCheckBoxChecked)
 	{
 		TaskDialog dialog = ToTaskDialog((long) t);
 		dialog.Callback = new TaskDialogCallback(TaskDialogCallbackXp);
@@ -259,13 +259,13 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe char* jk(long t)
+	internal static unsafe char* GetCommonButtonLabelImp(long t)
 	{
 		AdTaskDialogImp* pImp = (AdTaskDialogImp*) t;
 		string label = ToTaskDialog(t).CommonButtons.ToString();
 		fixed (char* chars = label)
 		{
-			std.n value = default(std.n);
+			std.wstring value = default(std.wstring);
 			value._Myval._Bx._Ptr = chars;
 			value._Myval._Mysize = value._Myval._Myres = (ulong) label.Length;
 			AssignString(&pImp->m_commonButtonLabel, &value);
@@ -275,12 +275,12 @@ internal partial class Module1
 
 	// The managed dialog's callback: the shown dialog is the active one while the handling runs.
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool jb(AdTaskDialogImp* t, ActiveTaskDialog dlg, TaskDialogCallbackArgs args)
+	internal static unsafe bool HandleTaskDialogCallback(AdTaskDialogImp* t, ActiveTaskDialog dlg, TaskDialogCallbackArgs args)
 	{
 		AssignActiveDialog(&t->m_activeDialog, dlg);
 		try
 		{
-			return jb((long) t, null, (uint) args.Notification, (ulong) args.ButtonId, 0L);
+			return HandleTaskDialogCallback((long) t, null, (uint) args.Notification, (ulong) args.ButtonId, 0L);
 		}
 		finally
 		{
@@ -291,7 +291,7 @@ internal partial class Module1
 	// Both paths: calls the application's callback with the dialog, the notification and its
 	// parameters; true (the callback's SetReturnValue) keeps the dialog open.
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool jb(long lpRefData, HWND__* hwnd, uint msg, ulong wParam, long lParam)
+	internal static unsafe bool HandleTaskDialogCallback(long lpRefData, HWND__* hwnd, uint msg, ulong wParam, long lParam)
 	{
 		AdTaskDialogImp* t = (AdTaskDialogImp*) lpRefData;
 		AdTaskDialogImp* outer = shownTaskDialog;
@@ -312,7 +312,7 @@ internal partial class Module1
 		return t->m_returnValue != 0;
 	}
 
-	internal static unsafe AdImpActiveTaskDialog* jl(AdImpActiveTaskDialog* t, AdActiveTaskDialog* owner)
+	internal static unsafe AdImpActiveTaskDialog* ConstructActiveTaskDialogImp(AdImpActiveTaskDialog* t, AdActiveTaskDialog* owner)
 	{
 		InitActiveDialogHandle(&t->m_dialog);
 		t->m_hwnd = null;
@@ -327,7 +327,7 @@ internal partial class Module1
 	// The Set... on the shown dialog: through the managed dialog, or by the comctl32 dialog's
 	// messages (TDM_SET_ELEMENT_TEXT, TDM_ENABLE_BUTTON, TDM_CLICK_VERIFICATION).
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool jm(long t, char* content)
+	internal static unsafe bool SetActiveContentImp(long t, char* content)
 	{
 		AdImpActiveTaskDialog* pImp = (AdImpActiveTaskDialog*) t;
 		ActiveTaskDialog dlg = GetActiveDialog(&pImp->m_dialog);
@@ -345,7 +345,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool jn(long t, char* mainInstruction)
+	internal static unsafe bool SetActiveMainInstructionImp(long t, char* mainInstruction)
 	{
 		AdImpActiveTaskDialog* pImp = (AdImpActiveTaskDialog*) t;
 		ActiveTaskDialog dlg = GetActiveDialog(&pImp->m_dialog);
@@ -362,7 +362,7 @@ internal partial class Module1
 		return false;
 	}
 
-	internal static unsafe void jo(long t, int buttonId, bool enable)
+	internal static unsafe void SetActiveButtonEnabledImp(long t, int buttonId, bool enable)
 	{
 		AdImpActiveTaskDialog* pImp = (AdImpActiveTaskDialog*) t;
 		ActiveTaskDialog dlg = GetActiveDialog(&pImp->m_dialog);
@@ -376,7 +376,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void jp(long t, bool checkedState, bool setKeyboardFocusToCheckBox)
+	internal static unsafe void SetActiveVerificationFlagCheckedImp(long t, bool checkedState, bool setKeyboardFocusToCheckBox)
 	{
 		AdImpActiveTaskDialog* pImp = (AdImpActiveTaskDialog*) t;
 		ActiveTaskDialog dlg = GetActiveDialog(&pImp->m_dialog);
@@ -390,7 +390,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe AdHideableDialogSettingsDictionary* hb(AdHideableDialogSettingsDictionary* t)
+	internal static unsafe AdHideableDialogSettingsDictionary* ConstructHideableDialogSettingsDictionary(AdHideableDialogSettingsDictionary* t)
 	{
 		AdImpHideableDialogSettingsDictionary* pImp = (AdImpHideableDialogSettingsDictionary*) @new(8ul);
 		InitDictionaryHandle(&pImp->m_dictionary);
@@ -398,12 +398,12 @@ internal partial class Module1
 		return t;
 	}
 
-	internal static unsafe AdTaskDialogVerificationHandler* ht()
+	internal static unsafe AdTaskDialogVerificationHandler* GetTaskDialogVerificationHandler()
 	{
 		return verificationHandler;
 	}
 
-	internal static unsafe void hu(AdTaskDialogVerificationHandler* pVerification)
+	internal static unsafe void SetTaskDialogVerificationHandler(AdTaskDialogVerificationHandler* pVerification)
 	{
 		verificationHandler = pVerification;
 	}

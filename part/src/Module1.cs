@@ -272,7 +272,7 @@ internal partial class Module1
 		{
 			if (pImp != null)
 			{
-				result = hv(pImp, t);
+				result = ConstructTaskDialogImp(pImp, t);
 			}
 			__catch = true;
 		}
@@ -295,7 +295,7 @@ internal partial class Module1
 		if (v1 != 0ul)
 		{
 			pImp = (AdTaskDialogImp *) v1;
-			hw(pImp);
+			DestructTaskDialogImp(pImp);
 			delete(pImp, 472ul);
 			*((long*)t) = 0L;
 		}
@@ -303,32 +303,32 @@ internal partial class Module1
 
 	internal static unsafe void SetDefaultButton(AdTaskDialog* t, int index)
 	{
-		hx(*((long*)t), index);
+		SetDefaultButtonImp(*((long*)t), index);
 	}
 
 	internal static unsafe int SetContentFromXaml(AdTaskDialog* t, char* pszXamlFile, char* pszDictKey, TASKDIALOG_KEYVALUE* pKeyValues, int nKeyValues)
 	{
-		return hz(*((long*)t), pszXamlFile, pszDictKey, pKeyValues, nKeyValues);
+		return SetContentFromXamlImp(*((long*)t), pszXamlFile, pszDictKey, pKeyValues, nKeyValues);
 	}
 
 	internal static unsafe int SetFrameShadowState(AdTaskDialog* t, int val)
 	{
-		return ib(*((long*)t), val);
+		return SetFrameShadowStateImp(*((long*)t), val);
 	}
 
 	internal static unsafe int SetInfoTipTextContent(AdTaskDialog* t, char *pszVal)
 	{
-		return ic(*((long*)t), pszVal);
+		return SetInfoTipTextContentImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetButtonActionLinkContent(AdTaskDialog* t, char *pszVal)
 	{
-		return id(*((long*)t), pszVal);
+		return SetButtonActionLinkContentImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetButtonHelpLinkContent(AdTaskDialog* t, char *pszVal)
 	{
-		return ie(*((long*)t), pszVal);
+		return SetButtonHelpLinkContentImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetMainIcon(AdTaskDialog* t, char* lpIconName)
@@ -342,7 +342,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = ij(*((long*)t), hIcon);
+			result = SetMainIconImp(*((long*)t), hIcon);
 		}
 		return result;
 	}
@@ -355,72 +355,72 @@ internal partial class Module1
 		{
 			return 0;
 		}
-		return ij(*((long*)t), hIcon);
+		return SetMainIconImp(*((long*)t), hIcon);
 	}
 
 	internal static unsafe void SetActiveButtonEnabled(AdActiveTaskDialog* t, int buttonId, [MarshalAs(UnmanagedType.U1)] bool enable)
 	{
-		jo(*((long*)t), buttonId, enable);
+		SetActiveButtonEnabledImp(*((long*)t), buttonId, enable);
 	}
 
 	internal static unsafe int SetMainInstruction(AdTaskDialog* t, char *pszVal)
 	{
-		return im(*((long*)t), pszVal);
+		return SetMainInstructionImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetWindowTitle(AdTaskDialog* t, char *pszVal)
 	{
-		return io(*((long*)t), pszVal);
+		return SetWindowTitleImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetContent(AdTaskDialog* t, char *pszVal)
 	{
-		return iq(*((long*)t), pszVal);
+		return SetContentImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetExpandedInformation(AdTaskDialog* t, char *pszVal)
 	{
-		return ir(*((long*)t), pszVal);
+		return SetExpandedInformationImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetButtons(AdTaskDialog* t, _TASKDIALOG_BUTTON *pButtons, int nButtons)
 	{
-		return iv(*((long*)t), pButtons, nButtons);
+		return SetButtonsImp(*((long*)t), pButtons, nButtons);
 	}
 
 	internal static unsafe int SetMainIconFromResource(AdTaskDialog* t, char *val, HINSTANCE__ *hInstance)
 	{
-		return iw(*((long*)t), val, hInstance);
+		return SetMainIconFromResourceImp(*((long*)t), val, hInstance);
 	}
 
 	internal static unsafe int SetFooterIconFromResource(AdTaskDialog* t, char *val, HINSTANCE__ *hInstance)
 	{
-		return ix(*((long*)t), val, hInstance);
+		return SetFooterIconFromResourceImp(*((long*)t), val, hInstance);
 	}
 
 	internal static unsafe int SetCommonButtons(AdTaskDialog* t, int nId)
 	{
-		return iz(*((long*)t), nId);
+		return SetCommonButtonsImp(*((long*)t), nId);
 	}
 
 	internal static unsafe int SetCallbackData(AdTaskDialog* t, long pCallbackData)
 	{
-		return jd(*((long*)t), pCallbackData);
+		return SetCallbackDataImp(*((long*)t), pCallbackData);
 	}
 
 	internal static unsafe int SetVerificationFlagChecked(AdTaskDialog* t, int bVerification)
 	{
-		return ig(*((long*)t), bVerification);
+		return SetVerificationFlagCheckedImp(*((long*)t), bVerification);
 	}
 
 	internal static unsafe int SetVerificationFlagText(AdTaskDialog* t, char *pszVal)
 	{
-		return ii(*((long*)t), pszVal);
+		return SetVerificationFlagTextImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int DoModal(AdTaskDialog* t, HWND__* hParent, bool *bVerificationFlagChecked, int *nRadioButtonResult)
 	{
-		return je(*((long*)t), hParent, bVerificationFlagChecked, nRadioButtonResult);
+		return DoModalImp(*((long*)t), hParent, bVerificationFlagChecked, nRadioButtonResult);
 	}
 
 	internal static unsafe int DoModal(AdTaskDialog* t, HWND__* hParent, bool* bVerificationFlagChecked, int* nRadioButtonResult, bool* bExtraCheckBoxChecked)
@@ -430,67 +430,67 @@ internal partial class Module1
 
 	internal static unsafe char* GetCommonButtonLabel(AdTaskDialog* t)
 	{
-		return jk(*((long*)t));
+		return GetCommonButtonLabelImp(*((long*)t));
 	}
 
 	internal static unsafe int SetMainIcon(AdTaskDialog* t, HICON__* hIcon)
 	{
-		return ij(*((long*)t), hIcon);
+		return SetMainIconImp(*((long*)t), hIcon);
 	}
 
 	internal static unsafe int SetMainIconFromExtractIcon(AdTaskDialog* t, char *pszVal)
 	{
-		return ik(*((long*)t), pszVal);
+		return SetMainIconFromExtractIconImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetMainIconFromAssociatedSignatureFile(AdTaskDialog* t, char *pszVal)
 	{
-		return il(*((long*)t), pszVal);
+		return SetMainIconFromAssociatedSignatureFileImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetMainIconFromSignedFile(AdTaskDialog* t, char *pszVal)
 	{
-		return ip(*((long*)t), pszVal);
+		return SetMainIconFromSignedFileImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetCollapsedControlText(AdTaskDialog* t, char *pszVal)
 	{
-		return ih(*((long*)t), pszVal);
+		return SetCollapsedControlTextImp(*((long*)t), pszVal);
 	}
 
 	internal static unsafe int SetFooterIconState(AdTaskDialog* t, int val)
 	{
-		return it(*((long*)t), val);
+		return SetFooterIconStateImp(*((long*)t), val);
 	}
 
 	internal static unsafe int SetCustomButtons(AdTaskDialog* t, _TASKDIALOG_BUTTON *pButtons, int nButtons)
 	{
-		return iu(*((long*)t), pButtons, nButtons);
+		return SetCustomButtonsImp(*((long*)t), pButtons, nButtons);
 	}
 
 	internal static unsafe int SetMainIconFromResource(AdTaskDialog* t, char *val)
 	{
-		return iw(*((long*)t), val);
+		return SetMainIconFromResourceImp(*((long*)t), val);
 	}
 
 	internal static unsafe int SetFooterIconFromResource(AdTaskDialog* t, char *val)
 	{
-		return ix(*((long*)t), val);
+		return SetFooterIconFromResourceImp(*((long*)t), val);
 	}
 
 	internal static unsafe int SetReturnValue(AdTaskDialog* t, int nId)
 	{
-		return iy(*((long*)t), nId);
+		return SetReturnValueImp(*((long*)t), nId);
 	}
 
 	internal static unsafe int SetFlags(AdTaskDialog* t, uint nVal)
 	{
-		return ja(*((long*)t), nVal);
+		return SetFlagsImp(*((long*)t), nVal);
 	}
 
 	internal static unsafe int DoModal(AdTaskDialog* t, HWND__* hParent)
 	{
-		return je(*((long*)t), hParent);
+		return DoModalImp(*((long*)t), hParent);
 	}
 
 	internal static unsafe AdActiveTaskDialog* NewTaskDialogContext(AdActiveTaskDialog* t)
@@ -502,7 +502,7 @@ internal partial class Module1
 		{
 			if (pImp != null)
 			{
-				result = jl(pImp, t);
+				result = ConstructActiveTaskDialogImp(pImp, t);
 			}
 			__catch = true;
 		}
@@ -520,18 +520,18 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool SetActiveContent(AdActiveTaskDialog* t, char *content)
 	{
-		return jm(*((long*)t), content);
+		return SetActiveContentImp(*((long*)t), content);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool SetActiveMainInstruction(AdActiveTaskDialog* t, char *mainInstruction)
 	{
-		return jn(*((long*)t), mainInstruction);
+		return SetActiveMainInstructionImp(*((long*)t), mainInstruction);
 	}
 
 	internal static unsafe void SetActiveVerificationFlagChecked(AdActiveTaskDialog* t, [MarshalAs(UnmanagedType.U1)] bool checkedState, [MarshalAs(UnmanagedType.U1)] bool setKeyboardFocusToCheckBox)
 	{
-		jp(*((long*)t), checkedState, setKeyboardFocusToCheckBox);
+		SetActiveVerificationFlagCheckedImp(*((long*)t), checkedState, setKeyboardFocusToCheckBox);
 	}
 
 	internal static unsafe int GetHideableDialogResult(AdHideableDialogSettingsDictionary* t, char *pszId)
@@ -583,7 +583,7 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal static unsafe e* InitDictionaryHandle(e* t)
+	internal static unsafe DictionaryHandle* InitDictionaryHandle(DictionaryHandle* t)
 	{
 		IntPtr v1;
 		v1 = (IntPtr) GCHandle.Alloc(null);
@@ -593,7 +593,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void FreeActiveDialogHandle(f* t)
+	internal static unsafe void FreeActiveDialogHandle(ActiveTaskDialogHandle* t)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Free();
@@ -621,17 +621,17 @@ internal partial class Module1
 
 	internal static unsafe AdTaskDialogVerificationHandler* AdGetTaskDialogVerificationHandler()
 	{
-		return ht();
+		return GetTaskDialogVerificationHandler();
 	}
 
 	internal static unsafe void AdSetTaskDialogVerificationHandler(AdTaskDialogVerificationHandler* pVerification)
 	{
-		hu(pVerification);
+		SetTaskDialogVerificationHandler(pVerification);
 	}
 
 	internal static unsafe AdHideableDialogSettingsDictionary* EnsureHideableDialogSettings()
 	{
-		if (dq == null)
+		if (HideableDialogDictionary == null)
 		{
 			AdHideableDialogSettingsDictionary *pImp = null;
 			AdHideableDialogSettingsDictionary *value = (AdHideableDialogSettingsDictionary *) @new(8ul);
@@ -640,7 +640,7 @@ internal partial class Module1
 			{
 				if (value != null)
 				{
-					pImp = hb(value);
+					pImp = ConstructHideableDialogSettingsDictionary(value);
 				}
 				__catch = true;
 			}
@@ -651,12 +651,12 @@ internal partial class Module1
 					delete(value, 8ul);
 				}
 			}
-			dq = pImp;
+			HideableDialogDictionary = pImp;
 			long num = *((long*)pImp);
 			Autodesk.Internal.Windows.HideableDialogSettingsDictionary value2 = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary;
-			AssignDictionary((e*)num, value2);
+			AssignDictionary((DictionaryHandle*)num, value2);
 		}
-		return dq;
+		return HideableDialogDictionary;
 	}
 
 	internal static unsafe int ApplyDefaultWindowTitle(char *pszTitle)
@@ -673,7 +673,7 @@ internal partial class Module1
 
 	internal static unsafe int DoModalImp(AdTaskDialogImp* t, HWND__* hParent, bool *bVerificationFlagChecked, int *nRadioButtonResult, bool *bExtraCheckBoxChecked)
 	{
-		return jf(t, hParent, bVerificationFlagChecked, nRadioButtonResult, bExtraCheckBoxChecked);
+		return ShowTaskDialog(t, hParent, bVerificationFlagChecked, nRadioButtonResult, bExtraCheckBoxChecked);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -681,7 +681,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -697,7 +697,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -713,7 +713,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -729,7 +729,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -744,7 +744,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings vResult = null;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out vResult))
 		{
@@ -758,7 +758,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings vResult = null;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out vResult))
 		{
@@ -771,7 +771,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool DictionaryContains(AdImpHideableDialogSettingsDictionary* t, char *pszId)
 	{
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((e*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
 		string dialogId = new string(pszId);
 		return ((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).ContainsKey(dialogId);
 	}
@@ -801,7 +801,7 @@ internal partial class Module1
 		{
 			dialogSetting.Preview = new string(pszPreview);
 		}
-		GetDictionary((e*)(void*)t).Add(dialogSetting);
+		GetDictionary((DictionaryHandle*)(void*)t).Add(dialogSetting);
 		return true;
 	}
 
@@ -813,7 +813,7 @@ internal partial class Module1
 		{
 			return false;
 		}
-		return jb(pDlgImp, dlg, args);
+		return HandleTaskDialogCallback(pDlgImp, dlg, args);
 	}
 
 	internal static unsafe int TaskDialogCallbackVista(HWND__* hwnd, uint msg, ulong wParam, long lParam, long lpRefData)
@@ -823,7 +823,7 @@ internal partial class Module1
 			return -2147467261;
 		}
 		int result;
-		if (!jb(lpRefData, hwnd, msg, wParam, lParam))
+		if (!HandleTaskDialogCallback(lpRefData, hwnd, msg, wParam, lParam))
 		{
 			result = 0;
 		}
@@ -835,7 +835,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe AdTaskDialogVerificationHandlerImp GetVerificationHandler(m* t)
+	internal static unsafe AdTaskDialogVerificationHandlerImp GetVerificationHandler(VerificationHandlerHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
@@ -843,7 +843,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe AdTaskDialogVerificationHandlerImp ToVerificationHandler(m* t)
+	internal static unsafe AdTaskDialogVerificationHandlerImp ToVerificationHandler(VerificationHandlerHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
@@ -852,7 +852,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe m* AssignVerificationHandler(m* t, AdTaskDialogVerificationHandlerImp value)
+	internal static unsafe VerificationHandlerHandle* AssignVerificationHandler(VerificationHandlerHandle* t, AdTaskDialogVerificationHandlerImp value)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Target = value;
@@ -861,7 +861,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void FreeVerificationHandler(m* t)
+	internal static unsafe void FreeVerificationHandler(VerificationHandlerHandle* t)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Free();
@@ -870,7 +870,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe m* InitVerificationHandler(m* t)
+	internal static unsafe VerificationHandlerHandle* InitVerificationHandler(VerificationHandlerHandle* t)
 	{
 		IntPtr v1;
 		v1 = (IntPtr) GCHandle.Alloc(null);
@@ -879,7 +879,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe Autodesk.Internal.Windows.HideableDialogSettingsDictionary GetDictionary(e* t)
+	internal static unsafe Autodesk.Internal.Windows.HideableDialogSettingsDictionary GetDictionary(DictionaryHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
@@ -888,7 +888,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe e* AssignDictionary(e* t, Autodesk.Internal.Windows.HideableDialogSettingsDictionary value)
+	internal static unsafe DictionaryHandle* AssignDictionary(DictionaryHandle* t, Autodesk.Internal.Windows.HideableDialogSettingsDictionary value)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Target = value;
@@ -896,7 +896,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe Autodesk.Windows.ActiveTaskDialog GetActiveDialog(f* t)
+	internal static unsafe Autodesk.Windows.ActiveTaskDialog GetActiveDialog(ActiveTaskDialogHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
@@ -905,7 +905,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe f* AssignActiveDialog(f* t, Autodesk.Windows.ActiveTaskDialog value)
+	internal static unsafe ActiveTaskDialogHandle* AssignActiveDialog(ActiveTaskDialogHandle* t, Autodesk.Windows.ActiveTaskDialog value)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Target = value;
@@ -914,7 +914,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe f* InitActiveDialogHandle(f* t)
+	internal static unsafe ActiveTaskDialogHandle* InitActiveDialogHandle(ActiveTaskDialogHandle* t)
 	{
 		IntPtr v1;
 		v1 = (IntPtr) GCHandle.Alloc(null);
@@ -922,41 +922,41 @@ internal partial class Module1
 		return t;
 	}
 
-	internal static unsafe std.n* AssignString(std.n* t, std.n* _Right)
+	internal static unsafe std.wstring* AssignString(std.wstring* t, std.wstring* _Right)
 	{
 		if (t == _Right)
 		{
 			return t;
 		}
-		lg(t);
-		lc(t, _Right);
+		FreeString(t);
+		CopyString(t, _Right);
 		return t;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe Autodesk.Windows.ActiveTaskDialog ToActiveDialog(f* t)
+	internal static unsafe Autodesk.Windows.ActiveTaskDialog ToActiveDialog(ActiveTaskDialogHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
 		return (Autodesk.Windows.ActiveTaskDialog) gCHandle.Target;
 	}
 
-	internal static unsafe ulong MaxSize(std.n* t)
+	internal static unsafe ulong MaxSize(std.wstring* t)
 	{
 		return 9223372036854775806uL;
 	}
 
-	internal static unsafe char* AllocateChars(std.o* t, ulong _Count)
+	internal static unsafe char* AllocateChars(std.allocator* t, ulong _Count)
 	{
 		if (_Count > 9223372036854775807uL)
 		{
-			kx();
+			ThrowStringTooLong();
 		}
 		ulong num = _Count * 2;
 		void *v1;
 		if (num >= 4096)
 		{
-			v1 = kp(num);
+			v1 = AllocateAlignedBlock(num);
 		}
 		else if (num != 0)
 		{
@@ -969,7 +969,7 @@ internal partial class Module1
 		return (char *) v1;
 	}
 
-	internal static unsafe void DestroyStringBuffer(std.z._Bxty *t)
+	internal static unsafe void DestroyStringBuffer(std._String_val._Bxty *t)
 	{
 	}
 
@@ -1023,7 +1023,7 @@ internal partial class Module1
 	internal static bool IsInitializationNeeded()
 	{
 		int result;
-		if (lp() && !ep || lq() && !ev && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
+		if (IsInDefaultDomain() && !DefaultDomainStarted || NeedsNativeInitialization() && !NativeStarted && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
 		{
 			result = 1;
 		}
@@ -1037,7 +1037,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool GetInitializedFlag()
 	{
-		return en;
+		return LoaderReady;
 	}
 
 	internal static void ResetModuleInitialized()
@@ -1078,15 +1078,15 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* t)
 	{
-		SetErrorMessage((aa*)(void*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		lt();
+		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		InitializeDefaultAppDomain();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static unsafe void InitializeUninitializer(LanguageSupport* t)
 	{
-		SetErrorMessage((aa*)(void*)t, "The C++ module failed to load during registration for the unload events.\n");
+		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(new EventHandler(DomainUnload));
 	}
 
@@ -1100,14 +1100,14 @@ internal partial class Module1
 	internal static unsafe int NativeExitCallback(void* cookie)
 	{
 		_exit_callback();
-		ep = false;
-		if (es)
+		DefaultDomainStarted = false;
+		if (NativeInitialized)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-			es = false;
+			NativeInitialized = false;
 		}
-		ev = false;
+		NativeStarted = false;
 		return 0;
 	}
 
@@ -1118,11 +1118,11 @@ internal partial class Module1
 	{
 		if (moduleInitialized != 0 && Interlocked.Exchange(ref uninitializeStarted, 1) == 0)
 		{
-			bool flag = Interlocked.Decrement(ref eq) == 0;
+			bool flag = Interlocked.Decrement(ref DomainCount) == 0;
 			RunAppExitCallback();
 			if (flag)
 			{
-				mk();
+				ShutdownLastDomain();
 			}
 		}
 	}
@@ -1134,11 +1134,11 @@ internal partial class Module1
 	{
 		try
 		{
-			bool flag = Interlocked.Decrement(ref eq) == 0;
+			bool flag = Interlocked.Decrement(ref DomainCount) == 0;
 			RunAppExitCallback();
 			if (flag)
 			{
-				mk();
+				ShutdownLastDomain();
 			}
 		}
 		catch (Exception ex)
@@ -1150,14 +1150,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe LanguageSupport* ConstructLanguageSupport(LanguageSupport* t)
 	{
-		InitErrorMessage((aa*)(void*)t);
+		InitErrorMessage((ErrorMessageHandle*)(void*)t);
 		return t;
 	}
 
 	[SecurityCritical]
 	internal static unsafe void DestructLanguageSupport(LanguageSupport* t)
 	{
-		FreeErrorMessage((aa*)(void*)t);
+		FreeErrorMessage((ErrorMessageHandle*)(void*)t);
 	}
 
 	[DebuggerStepThrough]
@@ -1169,17 +1169,17 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetErrorMessage((aa*)(void*)t, "The C++ module failed to load.\n");
+			SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				Interlocked.Increment(ref eq);
+				Interlocked.Increment(ref DomainCount);
 				flag = true;
 			}
-			mh(t);
+			InitializeModule(t);
 		}
 		catch (Exception ex)
 		{
@@ -1187,12 +1187,12 @@ internal partial class Module1
 			{
 				Cleanup(t, ex);
 			}
-			ThrowModuleLoadException(GetErrorMessage((aa*)(void*)t), ex);
+			ThrowModuleLoadException(GetErrorMessage((ErrorMessageHandle*)(void*)t), ex);
 		}
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe string GetErrorMessage(aa* t)
+	internal static unsafe string GetErrorMessage(ErrorMessageHandle* t)
 	{
 		IntPtr value = new IntPtr(*((long*)t));
 		GCHandle gCHandle = (GCHandle) value;
@@ -1201,7 +1201,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe aa* SetErrorMessage(aa* t, string value)
+	internal static unsafe ErrorMessageHandle* SetErrorMessage(ErrorMessageHandle* t, string value)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Target = value;
@@ -1210,7 +1210,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void FreeErrorMessage(aa* t)
+	internal static unsafe void FreeErrorMessage(ErrorMessageHandle* t)
 	{
 		GCHandle gCHandle = (GCHandle) new IntPtr(*((long*)t));
 		gCHandle.Free();
@@ -1219,7 +1219,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe aa* InitErrorMessage(aa* t)
+	internal static unsafe ErrorMessageHandle* InitErrorMessage(ErrorMessageHandle* t)
 	{
 		IntPtr v1;
 		v1 = (IntPtr) GCHandle.Alloc(null);
@@ -1243,7 +1243,7 @@ internal partial class Module1
 	internal static unsafe void SetLockObject(object value)
 	{
 		lockHandle = null;
-		mx(value);
+		CreateManagedHandle(value);
 	}
 
 	[SecurityCritical]
@@ -1252,7 +1252,7 @@ internal partial class Module1
 	internal static bool HasLock()
 	{
 		int result;
-		if (my() == null)
+		if (GetLockObject() == null)
 		{
 			result = 0;
 		}
@@ -1282,7 +1282,7 @@ internal partial class Module1
 		lockRefCount -= 1;
 		if (lockRefCount == 0)
 		{
-			mz();
+			FreeManagedHandle();
 		}
 	}
 
@@ -1290,14 +1290,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static void EnterLock()
 	{
-		Monitor.Enter(my());
+		Monitor.Enter(GetLockObject());
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	internal static void ExitLock()
 	{
-		Monitor.Exit(my());
+		Monitor.Exit(GetLockObject());
 	}
 
 	[SecurityCritical]
@@ -1353,9 +1353,9 @@ internal partial class Module1
 		if (InitializeLock() == flag)
 		{
 			IntPtr cB = Marshal.AllocHGlobal(256);
-			fh = (delegate*<void>*) EncodePointer(cB.ToPointer());
-			fl = fh;
-			fi = 32uL;
+			ExitListBegin = (delegate*<void>*) EncodePointer(cB.ToPointer());
+			ExitListEnd = ExitListBegin;
+			ExitListSize = 32uL;
 			result = 1;
 		}
 		return result;

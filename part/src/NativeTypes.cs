@@ -26,12 +26,12 @@ internal struct AdTaskDialog
 internal struct AdTaskDialogImp
 {
 	internal long m_dialog;                 // handle of the managed Autodesk.Windows.TaskDialog
-	internal f m_activeDialog;              // the shown dialog while its callback runs
+	internal ActiveTaskDialogHandle m_activeDialog;              // the shown dialog while its callback runs
 	internal unsafe AdTaskDialog* m_owner;
 	internal unsafe HWND__* m_hwnd;         // the shown dialog's window (comctl32 path)
 	internal long m_callback;               // the application's callback: void(AdTaskDialog*, uint, ulong, long)
 	internal int m_returnValue;             // what the callback answers (true keeps the dialog open)
-	internal std.n m_commonButtonLabel;
+	internal std.wstring m_commonButtonLabel;
 }
 
 // A context on the task dialog whose callback is running.
@@ -42,7 +42,7 @@ internal struct AdActiveTaskDialog
 
 internal struct AdImpActiveTaskDialog
 {
-	internal f m_dialog;
+	internal ActiveTaskDialogHandle m_dialog;
 	internal unsafe HWND__* m_hwnd;
 }
 
@@ -53,12 +53,12 @@ internal struct AdHideableDialogSettingsDictionary
 
 internal struct AdImpHideableDialogSettingsDictionary
 {
-	internal e m_dictionary;
+	internal DictionaryHandle m_dictionary;
 }
 
 internal struct AdTaskDialogVerificationHandler
 {
-	internal m m_handler;
+	internal VerificationHandlerHandle m_handler;
 }
 
 // The managed side of a verification handler (the target of its handle).
@@ -79,31 +79,30 @@ internal struct _TASKDIALOG_BUTTON
 	internal unsafe char* pszButtonText;
 }
 
-// Handles: e the settings dictionary, f an ActiveTaskDialog, m a verification handler, aa an
-// error message.
-internal struct e
+// Handles of the settings dictionary, an ActiveTaskDialog, a verification handler, an error message.
+internal struct DictionaryHandle
 {
 	internal long handle;
 }
 
-internal struct f
+internal struct ActiveTaskDialogHandle
 {
 	internal long handle;
 }
 
-internal struct m
+internal struct VerificationHandlerHandle
 {
 	internal long handle;
 }
 
-internal struct aa
+internal struct ErrorMessageHandle
 {
 	internal long handle;
 }
 
 internal struct LanguageSupport
 {
-	internal aa m_errorMessage;
+	internal ErrorMessageHandle m_errorMessage;
 }
 
 internal enum Progress
@@ -149,13 +148,13 @@ internal struct _EXCEPTION_POINTERS
 namespace std
 {
 	// A wide string: its characters (own allocation), length and capacity.
-	internal struct n
+	internal struct wstring
 	{
-		internal z _Myval;
+		internal _String_val _Myval;
 	}
 
 	// Its allocator.
-	internal struct o
+	internal struct allocator
 	{
 	}
 
@@ -163,7 +162,7 @@ namespace std
 	{
 	}
 
-	internal struct z
+	internal struct _String_val
 	{
 		internal _Bxty _Bx;
 		internal ulong _Mysize;
