@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 
-// Plays the user of the dialogs that the jobs show.
+// Plays the user of the dialogs that the parts show.
 internal static class User
 {
     // Answers the dialog titled title once it is shown: a timer of the test's thread finds its form.

@@ -38,11 +38,11 @@ internal partial class Module1
   internal static unsafe void InitializeModule([In, Out] LanguageSupport* d)
   {
     if (!Module1.DefaultDomainStarted)
-      Module1.OnDefaultAppDomainLoadFailed(d);
+      Module1.InitializeDefaultAppDomain(d);
     Module1.SetErrorMessage((ErrorMessageHandle*) d, "The C++ module failed to load during appdomain initialization.\n");
     Module1._initatexit_app_domain();
-    Module1.OnUnloadRegistrationFailed(d);
-    Module1.RegisteredCount = 1;
+    Module1.InitializeUninitializer(d);
+    Module1.ModuleInitialized = 1;
     Module1.LoaderReady = true;
   }
 

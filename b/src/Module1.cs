@@ -21,7 +21,7 @@ internal partial class Module1
   [FixedAddressValueType]
   internal static Progress ExitProgress;
   [FixedAddressValueType]
-  internal static int RegisteredCount;
+  internal static int ModuleInitialized;
   [FixedAddressValueType]
   internal static bool HasStarted;
   [FixedAddressValueType]
@@ -997,7 +997,7 @@ internal partial class Module1
 
   [SecuritySafeCritical]
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static bool IsShutdownPending()
+  internal static bool IsInitializationNeeded()
   {
     return Module1.IsInDefaultDomain() && !Module1.DefaultDomainStarted || Module1.NeedsNativeInitialization() && !Module1.NativeStarted && Module1.__scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
   }
@@ -1008,9 +1008,9 @@ internal partial class Module1
     return Module1.LoaderReady;
   }
 
-  internal static void ResetRegisteredCount()
+  internal static void ResetModuleInitialized()
   {
-    Module1.RegisteredCount = 0;
+    Module1.ModuleInitialized = 0;
   }
 
   internal static void ResetUnloadGuard()
@@ -1044,7 +1044,7 @@ internal partial class Module1
   }
 
   [SecuritySafeCritical]
-  internal static unsafe void OnDefaultAppDomainLoadFailed([In, Out] LanguageSupport* d)
+  internal static unsafe void InitializeDefaultAppDomain([In, Out] LanguageSupport* d)
   {
     Module1.SetErrorMessage((ErrorMessageHandle*) d, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
     Module1.InitializeDefaultAppDomain();
@@ -1052,7 +1052,7 @@ internal partial class Module1
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void OnUnloadRegistrationFailed([In, Out] LanguageSupport* d)
+  internal static unsafe void InitializeUninitializer([In, Out] LanguageSupport* d)
   {
     Module1.SetErrorMessage((ErrorMessageHandle*) d, "The C++ module failed to load during registration for the unload events.\n");
     Module1.RegisterUninitializeHandler(new EventHandler(Module1.OnProcessUnload));
@@ -1084,7 +1084,7 @@ internal partial class Module1
   [PrePrepareMethod]
   internal static void OnProcessUnload(object A_0, EventArgs A_1)
   {
-    if (Module1.RegisteredCount == 0 || Interlocked.Exchange(ref Module1.UnloadGuard, 1) != 0)
+    if (Module1.ModuleInitialized == 0 || Interlocked.Exchange(ref Module1.UnloadGuard, 1) != 0)
       return;
     int num = Interlocked.Decrement(ref Module1.DomainCount) == 0 ? 1 : 0;
     Module1.RunAppExitCallback();
@@ -1096,7 +1096,7 @@ internal partial class Module1
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [DebuggerStepThrough]
   [SecurityCritical]
-  internal static unsafe void UnwindUnloadRegistration([In, Out] LanguageSupport* d, [In] Exception innerException)
+  internal static unsafe void Cleanup([In, Out] LanguageSupport* d, [In] Exception innerException)
   {
     try
     {
@@ -1153,13 +1153,13 @@ internal partial class Module1
     catch (Exception ex)
     {
       if (flag1)
-        Module1.UnwindUnloadRegistration(d, ex);
+        Module1.Cleanup(d, ex);
       Module1.ThrowModuleLoadException(Module1.ReadErrorMessage((ErrorMessageHandle*) d), ex);
     }
     catch
     {
       if (flag1)
-        Module1.UnwindUnloadRegistration(d, (Exception) null);
+        Module1.Cleanup(d, (Exception) null);
       Module1.ThrowModuleLoadException(Module1.ReadErrorMessage((ErrorMessageHandle*) d), (Exception) null);
     }
   }

@@ -42,7 +42,7 @@ internal partial class Module1
 		{
 			InitializeDefaultAppDomain(t);
 		}
-		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load during appdomain initialization.\n");
+		SetErrorMessage((ErrorMessageHandle*)t, "The C++ module failed to load during appdomain initialization.\n");
 		_initatexit_app_domain();
 		InitializeUninitializer(t);
 		moduleInitialized = 1;

@@ -681,7 +681,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -697,7 +697,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -713,7 +713,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -729,7 +729,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings settings;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out settings))
 		{
@@ -744,7 +744,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings vResult = null;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out vResult))
 		{
@@ -758,7 +758,7 @@ internal partial class Module1
 	{
 		string dialogId;
 		Autodesk.Internal.Windows.HideableDialogSettings vResult = null;
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		dialogId = new string(pszId);
 		if (!((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).TryGetValue(dialogId, out vResult))
 		{
@@ -771,7 +771,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool DictionaryContains(AdImpHideableDialogSettingsDictionary* t, char *pszId)
 	{
-		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)(void*)t);
+		Autodesk.Internal.Windows.HideableDialogSettingsDictionary dictionary = GetDictionary((DictionaryHandle*)t);
 		string dialogId = new string(pszId);
 		return ((Dictionary<string, Autodesk.Internal.Windows.HideableDialogSettings>)dictionary).ContainsKey(dialogId);
 	}
@@ -801,7 +801,7 @@ internal partial class Module1
 		{
 			dialogSetting.Preview = new string(pszPreview);
 		}
-		GetDictionary((DictionaryHandle*)(void*)t).Add(dialogSetting);
+		GetDictionary((DictionaryHandle*)t).Add(dialogSetting);
 		return true;
 	}
 
@@ -1078,7 +1078,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* t)
 	{
-		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		SetErrorMessage((ErrorMessageHandle*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		InitializeDefaultAppDomain();
 	}
 
@@ -1086,7 +1086,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe void InitializeUninitializer(LanguageSupport* t)
 	{
-		SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load during registration for the unload events.\n");
+		SetErrorMessage((ErrorMessageHandle*)t, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(new EventHandler(DomainUnload));
 	}
 
@@ -1150,14 +1150,14 @@ internal partial class Module1
 	[SecurityCritical]
 	internal static unsafe LanguageSupport* ConstructLanguageSupport(LanguageSupport* t)
 	{
-		InitErrorMessage((ErrorMessageHandle*)(void*)t);
+		InitErrorMessage((ErrorMessageHandle*)t);
 		return t;
 	}
 
 	[SecurityCritical]
 	internal static unsafe void DestructLanguageSupport(LanguageSupport* t)
 	{
-		FreeErrorMessage((ErrorMessageHandle*)(void*)t);
+		FreeErrorMessage((ErrorMessageHandle*)t);
 	}
 
 	[DebuggerStepThrough]
@@ -1169,7 +1169,7 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			SetErrorMessage((ErrorMessageHandle*)(void*)t, "The C++ module failed to load.\n");
+			SetErrorMessage((ErrorMessageHandle*)t, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -1187,7 +1187,7 @@ internal partial class Module1
 			{
 				Cleanup(t, ex);
 			}
-			ThrowModuleLoadException(GetErrorMessage((ErrorMessageHandle*)(void*)t), ex);
+			ThrowModuleLoadException(GetErrorMessage((ErrorMessageHandle*)t), ex);
 		}
 	}
 
