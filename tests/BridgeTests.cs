@@ -6,7 +6,7 @@ using Autodesk.Internal.InfoCenter;
 using Autodesk.Private.Windows.ToolBars;
 using Autodesk.Windows;
 using Xunit;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 public class BridgeTests
 {
@@ -38,15 +38,15 @@ public class BridgeTests
         int listeners = Trace.Listeners.Count;
         fixed (char* title = "title", msg = "message", name = file)
         {
-            bridge::IDesignReviewDigitalSignatures* signatures = B.CreateDigitalSignatures(title, msg);
+            bridge::IDesignReviewDigitalSignatures* signatures = Module1.CreateDigitalSignatures(title, msg);
             bridge::ManagedDigitalSignature* d = (bridge::ManagedDigitalSignature*) signatures;
-            Assert.NotNull(B.ReadSignatureRef((bridge::SignatureRefHandle*) d));
+            Assert.NotNull(Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d));
             Assert.Equal(listeners + 1, Trace.Listeners.Count);
-            Assert.Equal(-4, B.ValidatePackage(d, name));
-            Assert.Equal(-4, B.FetchCertificate(d, name));
-            Assert.False(B.CertificateExists(d));
-            Assert.True(B.FetchSubjectName(d) == null);
-            B.ReleaseDigitalSignatures(signatures);
+            Assert.Equal(-4, Module1.ValidatePackage(d, name));
+            Assert.Equal(-4, Module1.FetchCertificate(d, name));
+            Assert.False(Module1.CertificateExists(d));
+            Assert.True(Module1.FetchSubjectName(d) == null);
+            Module1.ReleaseDigitalSignatures(signatures);
         }
         Assert.Equal(listeners, Trace.Listeners.Count);
         File.Delete(file);
@@ -70,10 +70,10 @@ public class BridgeTests
     public unsafe void InfoCenterToolBarItemsAreDisabledAndHidden()
     {
         var items = ((ToolBarControl) ComponentManager.InfoCenterToolBar).Source.Items;
-        B.DisableInfoCenterItem(null, 0U, 0UL, 0L, null);
+        Module1.DisableInfoCenterItem(null, 0U, 0UL, 0L, null);
         Assert.False(items[2].IsEnabled);
         Assert.True(items[3].IsEnabled);
-        B.DisableRibbonItems();
+        Module1.DisableRibbonItems();
         for (int i = 0; i < items.Count; i++)
         {
             Assert.Equal(i < 2 || i == 7 || i >= 13 && i <= 15, items[i].IsEnabled);
@@ -85,14 +85,14 @@ public class BridgeTests
     [Fact]
     public unsafe void ModuleStartsAndItsExitFunctionsRunOnceAtUnload()
     {
-        Assert.True(B.IsLoaderReady());
-        Assert.True(B.StringManager != null);
-        B._atexit_m(&CountExit);
-        B.OnProcessUnload(null, EventArgs.Empty);
-        B.OnProcessUnload(null, EventArgs.Empty);
+        Assert.True(Module1.IsLoaderReady());
+        Assert.True(Module1.StringManager != null);
+        Module1._atexit_m(&CountExit);
+        Module1.OnProcessUnload(null, EventArgs.Empty);
+        Module1.OnProcessUnload(null, EventArgs.Empty);
         Assert.Equal(1, exitRuns);
-        Assert.True(B.StringManager == null);
-        Assert.Null(B.GetLockObject());
+        Assert.True(Module1.StringManager == null);
+        Assert.Null(Module1.GetLockObject());
     }
 
     [Fact]
@@ -110,6 +110,6 @@ public class BridgeTests
     [Fact]
     public void FailingStartRaisesModuleLoadExceptionWithTheStagesMessage()
     {
-        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(B).Assembly));
+        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(Module1).Assembly));
     }
 }

@@ -5,7 +5,7 @@ using System.Reflection;
 using Autodesk.DesignReview.Core;
 using Autodesk.Windows;
 using Xunit;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 public class RibbonTests
 {
@@ -26,8 +26,8 @@ public class RibbonTests
 
     private static unsafe bridge::DesignReviewQATBarBridge CreateQATBar(Viewer viewer)
     {
-        bridge::DesignReviewQATBarImpl* impl = (bridge::DesignReviewQATBarImpl*) B.CreateQATBar();
-        bridge::DesignReviewQATBarBridge qat = B.ResolveQatBarBridge(&impl->m_bridge);
+        bridge::DesignReviewQATBarImpl* impl = (bridge::DesignReviewQATBarImpl*) Module1.CreateQATBar();
+        bridge::DesignReviewQATBarBridge qat = Module1.ResolveQatBarBridge(&impl->m_bridge);
         qat.SetViewer(viewer);
         qat.LoadDefaultContent();
         return qat;
@@ -35,8 +35,8 @@ public class RibbonTests
 
     private static unsafe bridge::DesignReviewMenuBrowserBridge CreateMenuBrowser(Viewer viewer)
     {
-        bridge::DesignReviewMenuBrowserImpl* impl = (bridge::DesignReviewMenuBrowserImpl*) B.CreateMenuBrowser();
-        bridge::DesignReviewMenuBrowserBridge menu = B.ResolveMenuBrowserBridge(&impl->m_bridge);
+        bridge::DesignReviewMenuBrowserImpl* impl = (bridge::DesignReviewMenuBrowserImpl*) Module1.CreateMenuBrowser();
+        bridge::DesignReviewMenuBrowserBridge menu = Module1.ResolveMenuBrowserBridge(&impl->m_bridge);
         menu.SetViewer(viewer);
         return menu;
     }

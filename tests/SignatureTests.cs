@@ -6,7 +6,7 @@ using System.IO.Packaging;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
 {
@@ -49,14 +49,14 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
     {
         fixed (char* title = "Select a certificate", msg = "Sign with")
         {
-            bridge::IDesignReviewDigitalSignatures* signatures = B.CreateDigitalSignatures(title, msg);
+            bridge::IDesignReviewDigitalSignatures* signatures = Module1.CreateDigitalSignatures(title, msg);
             try
             {
                 call((bridge::ManagedDigitalSignature*) signatures);
             }
             finally
             {
-                B.ReleaseDigitalSignatures(signatures);
+                Module1.ReleaseDigitalSignatures(signatures);
             }
         }
     }
@@ -96,7 +96,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
                 list.SelectedIndex = list.Items.Cast<string>().ToList().FindIndex(t => t.StartsWith("Signature Test"));
             });
             fixed (char* f = file)
-                result = B.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, resign);
+                result = Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, resign);
         });
         return result;
     }
@@ -107,7 +107,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         WithSignatures(d =>
         {
             fixed (char* f = file)
-                result = B.ValidatePackage(d, f) + " " + B.IsSignatureValid(d);
+                result = Module1.ValidatePackage(d, f) + " " + Module1.IsSignatureValid(d);
         });
         return result;
     }
@@ -119,7 +119,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         WithSignatures(d =>
         {
             fixed (char* f = file)
-                result = B.FetchCertificate(d, f) + " " + new string(B.FetchSubjectName(d)) + " " + B.FetchValidationFlag(d) + " " + B.CertificateExists(d) + " " + B.IsSignatureValid(d);
+                result = Module1.FetchCertificate(d, f) + " " + new string(Module1.FetchSubjectName(d)) + " " + Module1.FetchValidationFlag(d) + " " + Module1.CertificateExists(d) + " " + Module1.IsSignatureValid(d);
         });
         return result;
     }
@@ -141,16 +141,16 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         string shown = null;
         WithSignatures(d =>
         {
-            Assert.Equal(-4, B.ShowExistingCertificate(d, null));
+            Assert.Equal(-4, Module1.ShowExistingCertificate(d, null));
             fixed (char* f = file)
             {
                 WhenShown("Certificate", form => shown = form.Controls.OfType<TextBox>().Single().Text);
-                Assert.Equal(0, B.ShowPackageCertificate(d, f, null));
+                Assert.Equal(0, Module1.ShowPackageCertificate(d, f, null));
                 Assert.Contains("Subject: CN=Signature Test", shown);
                 shown = null;
-                B.FetchCertificate(d, f);
+                Module1.FetchCertificate(d, f);
                 WhenShown("Certificate", form => shown = form.Controls.OfType<TextBox>().Single().Text);
-                Assert.Equal(0, B.ShowExistingCertificate(d, null));
+                Assert.Equal(0, Module1.ShowExistingCertificate(d, null));
                 Assert.Contains("Issuer: CN=Signature Test", shown);
             }
         });
@@ -195,7 +195,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
         WithSignatures(d =>
         {
             fixed (char* f = file)
-                Assert.Equal(-4, B.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, false));
+                Assert.Equal(-4, Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, false));
         });
     }
 
@@ -214,7 +214,7 @@ public unsafe class SignatureTests : IClassFixture<SignatureTests.Store>
     public void CountsTheUsersCertificates()
     {
         int count = 0;
-        WithSignatures(d => count = B.ReadSignatureRef((bridge::SignatureRefHandle*) d).CertCheck());
+        WithSignatures(d => count = Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d).CertCheck());
         Assert.Equal(1, count);
     }
 }

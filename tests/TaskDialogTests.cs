@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
-using M = part::Module1;
+using Module1 = part::Module1;
 using AdTaskDialog = part::AdTaskDialog;
 using AdActiveTaskDialog = part::AdActiveTaskDialog;
 using AdHideableDialogSettingsDictionary = part::AdHideableDialogSettingsDictionary;
@@ -32,13 +32,13 @@ public unsafe class TaskDialogTests
     // The dialog stays where it was made (its implementation keeps its address).
     private static void NewDialog(AdTaskDialog* dialog, string title, params string[] buttons)
     {
-        M.NewTaskDialog(dialog);
+        Module1.NewTaskDialog(dialog);
         fixed (char* t = title, content = "content", verification = "Always")
         {
             if (title != null)
-                M.SetWindowTitle(dialog, t);
-            M.SetContent(dialog, content);
-            M.SetVerificationFlagText(dialog, verification);
+                Module1.SetWindowTitle(dialog, t);
+            Module1.SetContent(dialog, content);
+            Module1.SetVerificationFlagText(dialog, verification);
         }
         _TASKDIALOG_BUTTON* b = stackalloc _TASKDIALOG_BUTTON[buttons.Length];
         for (int i = 0; i < buttons.Length; i++)
@@ -46,7 +46,7 @@ public unsafe class TaskDialogTests
             b[i].nButtonID = 101 + i;
             b[i].pszButtonText = (char*) Marshal.StringToHGlobalUni(buttons[i]);
         }
-        M.SetCustomButtons(dialog, b, buttons.Length);
+        Module1.SetCustomButtons(dialog, b, buttons.Length);
     }
 
     [Fact]
@@ -59,8 +59,8 @@ public unsafe class TaskDialogTests
         radio[0].pszButtonText = (char*) Marshal.StringToHGlobalUni("Sheet");
         radio[1].nButtonID = 202;
         radio[1].pszButtonText = (char*) Marshal.StringToHGlobalUni("Model");
-        M.SetButtons(&dialog, radio, 2);
-        M.SetCommonButtons(&dialog, 8);
+        Module1.SetButtons(&dialog, radio, 2);
+        Module1.SetCommonButtons(&dialog, 8);
         string content = null;
         User.WhenShown("job13", form =>
         {
@@ -71,12 +71,12 @@ public unsafe class TaskDialogTests
         });
         bool verified;
         int choice;
-        Assert.Equal(102, M.DoModal(&dialog, null, &verified, &choice));
+        Assert.Equal(102, Module1.DoModal(&dialog, null, &verified, &choice));
         Assert.Equal("content", content);
         Assert.True(verified);
         Assert.Equal(202, choice);
-        Assert.Equal("Cancel", new string(M.GetCommonButtonLabel(&dialog)));
-        M.DeleteTaskDialog(&dialog);
+        Assert.Equal("Cancel", new string(Module1.GetCommonButtonLabel(&dialog)));
+        Module1.DeleteTaskDialog(&dialog);
         Assert.Equal(0L, *(long*) &dialog);
     }
 
@@ -89,19 +89,19 @@ public unsafe class TaskDialogTests
         Callback callback = (d, notification, wParam, lParam) =>
         {
             AdActiveTaskDialog context;
-            M.NewTaskDialogContext(&context);
+            Module1.NewTaskDialogContext(&context);
             if (notification == 0)
                 fixed (char* content = "changed", instruction = "new instruction")
                 {
-                    Assert.True(M.SetActiveContent(&context, content));
-                    Assert.True(M.SetActiveMainInstruction(&context, instruction));
-                    M.SetActiveButtonEnabled(&context, 101, false);
-                    M.SetActiveVerificationFlagChecked(&context, true, false);
+                    Assert.True(Module1.SetActiveContent(&context, content));
+                    Assert.True(Module1.SetActiveMainInstruction(&context, instruction));
+                    Module1.SetActiveButtonEnabled(&context, 101, false);
+                    Module1.SetActiveVerificationFlagChecked(&context, true, false);
                 }
             else if (notification == 2 && clicks++ == 0)
-                M.SetReturnValue(d, 1); // keeps the dialog open
+                Module1.SetReturnValue(d, 1); // keeps the dialog open
         };
-        M.SetCallbackData(&dialog, (long) Marshal.GetFunctionPointerForDelegate(callback));
+        Module1.SetCallbackData(&dialog, (long) Marshal.GetFunctionPointerForDelegate(callback));
         bool saveEnabled = true, changed = false;
         User.WhenShown("job14", form =>
         {
@@ -112,24 +112,24 @@ public unsafe class TaskDialogTests
         });
         bool verified;
         int choice;
-        Assert.Equal(102, M.DoModal(&dialog, null, &verified, &choice));
+        Assert.Equal(102, Module1.DoModal(&dialog, null, &verified, &choice));
         GC.KeepAlive(callback);
         Assert.True(changed);
         Assert.False(saveEnabled);
         Assert.True(verified);
         Assert.Equal(2, clicks);
-        M.DeleteTaskDialog(&dialog);
+        Module1.DeleteTaskDialog(&dialog);
     }
 
     [Fact]
     public void ContextWithoutShownDialogChangesNothing()
     {
         AdActiveTaskDialog context;
-        M.NewTaskDialogContext(&context);
+        Module1.NewTaskDialogContext(&context);
         fixed (char* text = "x")
         {
-            Assert.False(M.SetActiveContent(&context, text));
-            Assert.False(M.SetActiveMainInstruction(&context, text));
+            Assert.False(Module1.SetActiveContent(&context, text));
+            Assert.False(Module1.SetActiveMainInstruction(&context, text));
         }
     }
 
@@ -138,8 +138,8 @@ public unsafe class TaskDialogTests
     {
         Icon icon = SystemIcons.Warning;
         fixed (char* title = "job15")
-            Assert.Equal(1, M.SetDefaultWindowTitle(title));
-        Assert.Equal(1, M.SetDefaultWindowIcon((part::HICON__*) icon.Handle));
+            Assert.Equal(1, Module1.SetDefaultWindowTitle(title));
+        Assert.Equal(1, Module1.SetDefaultWindowIcon((part::HICON__*) icon.Handle));
         AdTaskDialog dialog;
         NewDialog(&dialog, null, "OK");
         bool showsIcon = false;
@@ -148,32 +148,32 @@ public unsafe class TaskDialogTests
             showsIcon = form.ShowIcon && form.Icon.Handle == icon.Handle;
             Find<Button>(form, "OK").PerformClick();
         });
-        Assert.Equal(101, M.DoModal(&dialog, null));
+        Assert.Equal(101, Module1.DoModal(&dialog, null));
         Assert.True(showsIcon);
-        M.DeleteTaskDialog(&dialog);
+        Module1.DeleteTaskDialog(&dialog);
     }
 
     [Fact]
     public void HideableDialogSettingsKeepTheirValues()
     {
-        AdHideableDialogSettingsDictionary* settings = M.GetHideableDialogSettings();
-        Assert.True(settings == M.GetHideableDialogSettings());
+        AdHideableDialogSettingsDictionary* settings = Module1.GetHideableDialogSettings();
+        Assert.True(settings == Module1.GetHideableDialogSettings());
         fixed (char* id = "job16", title = "Title", unknown = "unknown", empty = "")
         {
-            Assert.True(M.AddHideableDialog(settings, id, title, null, null, null));
-            Assert.True(M.HasHideableDialog(settings, id));
-            Assert.True(M.SetHideableDialogResult(settings, id, 6));
-            Assert.Equal(6, M.GetHideableDialogResult(settings, id));
-            Assert.True(M.SetHideableDialogCategory(settings, id, title));
+            Assert.True(Module1.AddHideableDialog(settings, id, title, null, null, null));
+            Assert.True(Module1.HasHideableDialog(settings, id));
+            Assert.True(Module1.SetHideableDialogResult(settings, id, 6));
+            Assert.Equal(6, Module1.GetHideableDialogResult(settings, id));
+            Assert.True(Module1.SetHideableDialogCategory(settings, id, title));
             var entry = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary["job16"];
             Assert.Equal(new[] { "Title", "Title", null, null }, new[] { entry.Title, entry.Category, entry.Application, entry.Preview });
 
-            Assert.False(M.HasHideableDialog(settings, unknown));
-            Assert.Equal(0, M.GetHideableDialogResult(settings, unknown));
-            Assert.False(M.SetHideableDialogResult(settings, unknown, 1));
-            Assert.False(M.SetHideableDialogPreview(settings, unknown, title));
-            Assert.False(M.AddHideableDialog(settings, empty, title, null, null, null));
-            Assert.False(M.HasHideableDialog(settings, empty));
+            Assert.False(Module1.HasHideableDialog(settings, unknown));
+            Assert.Equal(0, Module1.GetHideableDialogResult(settings, unknown));
+            Assert.False(Module1.SetHideableDialogResult(settings, unknown, 1));
+            Assert.False(Module1.SetHideableDialogPreview(settings, unknown, title));
+            Assert.False(Module1.AddHideableDialog(settings, empty, title, null, null, null));
+            Assert.False(Module1.HasHideableDialog(settings, empty));
         }
     }
 
@@ -181,28 +181,28 @@ public unsafe class TaskDialogTests
     public void VerificationHandlerIsKept()
     {
         AdTaskDialogVerificationHandler handler;
-        M.AdSetTaskDialogVerificationHandler(&handler);
-        Assert.True(&handler == M.AdGetTaskDialogVerificationHandler());
-        M.AdSetTaskDialogVerificationHandler(null);
+        Module1.AdSetTaskDialogVerificationHandler(&handler);
+        Assert.True(&handler == Module1.AdGetTaskDialogVerificationHandler());
+        Module1.AdSetTaskDialogVerificationHandler(null);
     }
 
     [Fact]
     public void ModuleStartsAndUnloadsOnce()
     {
-        Assert.Equal(1, M.moduleInitialized);
-        Assert.True(M.LoaderReady && M.DefaultDomainStarted);
+        Assert.Equal(1, Module1.moduleInitialized);
+        Assert.True(Module1.LoaderReady && Module1.DefaultDomainStarted);
         Assert.Contains(part::b.ModuleUninitializer._ModuleUninitializer.Cast<EventHandler>(), h => h.Method.Name == "DomainUnload");
 
-        M.DomainUnload(null, EventArgs.Empty);
-        Assert.True(M.ExitListBegin == null && M.__onexitbegin_app_domain == null && !M.DefaultDomainStarted);
-        M.DefaultDomainStarted = true;
-        M.DomainUnload(null, EventArgs.Empty);
-        Assert.True(M.DefaultDomainStarted);
+        Module1.DomainUnload(null, EventArgs.Empty);
+        Assert.True(Module1.ExitListBegin == null && Module1.__onexitbegin_app_domain == null && !Module1.DefaultDomainStarted);
+        Module1.DefaultDomainStarted = true;
+        Module1.DomainUnload(null, EventArgs.Empty);
+        Assert.True(Module1.DefaultDomainStarted);
     }
 
     [Fact]
     public void FailingStartRaisesModuleLoadExceptionWithTheStagesMessage()
     {
-        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(M).Assembly));
+        Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", FailingStart.Message(typeof(Module1).Assembly));
     }
 }

@@ -1035,7 +1035,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool GetInitializedFlag()
+	internal static bool IsLoaderReady()
 	{
 		return LoaderReady;
 	}

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.Private.Windows.ToolBars;
 using Autodesk.Windows;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 internal static partial class Commands
 {
@@ -16,17 +16,17 @@ internal static partial class Commands
     {
         fixed (char* title = "Select a certificate", msg = "Sign with", file = args[0])
         {
-            bridge::IDesignReviewDigitalSignatures* signatures = B.CreateDigitalSignatures(title, msg);
+            bridge::IDesignReviewDigitalSignatures* signatures = Module1.CreateDigitalSignatures(title, msg);
             bridge::ManagedDigitalSignature* d = (bridge::ManagedDigitalSignature*) signatures;
-            Console.WriteLine("ValidatePackage: " + B.ValidatePackage(d, file));
-            Console.WriteLine("IsSignatureValid: " + B.IsSignatureValid(d));
-            Console.WriteLine("FetchCertificate: " + B.FetchCertificate(d, file));
-            Console.WriteLine("CertificateExists: " + B.CertificateExists(d));
-            char* name = B.FetchSubjectName(d);
+            Console.WriteLine("ValidatePackage: " + Module1.ValidatePackage(d, file));
+            Console.WriteLine("IsSignatureValid: " + Module1.IsSignatureValid(d));
+            Console.WriteLine("FetchCertificate: " + Module1.FetchCertificate(d, file));
+            Console.WriteLine("CertificateExists: " + Module1.CertificateExists(d));
+            char* name = Module1.FetchSubjectName(d);
             Console.WriteLine("FetchSubjectName: " + (name == null ? "(none)" : new string(name)));
             Marshal.FreeHGlobal(new IntPtr(name));
-            Console.WriteLine("FetchValidationFlag: " + B.FetchValidationFlag(d));
-            B.ReleaseDigitalSignatures(signatures);
+            Console.WriteLine("FetchValidationFlag: " + Module1.FetchValidationFlag(d));
+            Module1.ReleaseDigitalSignatures(signatures);
         }
         return 0;
     }
@@ -51,9 +51,9 @@ internal static partial class Commands
     public static unsafe int toolbar(string[] args)
     {
         PrintToolBar("before");
-        B.DisableInfoCenterItem(null, 0U, 0UL, 0L, null);
+        Module1.DisableInfoCenterItem(null, 0U, 0UL, 0L, null);
         PrintToolBar("after DisableInfoCenterItem");
-        B.DisableRibbonItems();
+        Module1.DisableRibbonItems();
         PrintToolBar("after DisableRibbonItems");
         return 0;
     }
@@ -69,8 +69,8 @@ internal static partial class Commands
     // start: the module's start state; an exit function registered now runs at process exit.
     public static unsafe int start(string[] args)
     {
-        Console.WriteLine("LoaderReady: " + B.LoaderReady + ", domains: " + B.DomainCount + ", process part started: " + B.DefaultDomainStarted);
-        B._atexit_m(&OnExit);
+        Console.WriteLine("LoaderReady: " + Module1.LoaderReady + ", domains: " + Module1.DomainCount + ", process part started: " + Module1.DefaultDomainStarted);
+        Module1._atexit_m(&OnExit);
         return 0;
     }
 

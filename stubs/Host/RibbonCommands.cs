@@ -6,15 +6,15 @@ using System;
 using System.Reflection;
 using Autodesk.DesignReview.Core;
 using Autodesk.Windows;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 internal static partial class Commands
 {
     // qat [enable|toggle|show:ID=true|false]... [click:ID]...
     public static unsafe int qat(string[] args)
     {
-        bridge::DesignReviewQATBarImpl* impl = (bridge::DesignReviewQATBarImpl*) B.CreateQATBar();
-        bridge::DesignReviewQATBarBridge qat = B.ResolveQatBarBridge(&impl->m_bridge);
+        bridge::DesignReviewQATBarImpl* impl = (bridge::DesignReviewQATBarImpl*) Module1.CreateQATBar();
+        bridge::DesignReviewQATBarBridge qat = Module1.ResolveQatBarBridge(&impl->m_bridge);
         qat.SetViewer(new Viewer());
         qat.LoadDefaultContent();
         QuickAccessToolBar toolBar = ((DesignReviewQATBar) CoreInstance(qat)).m_toolBar;
@@ -38,8 +38,8 @@ internal static partial class Commands
     // menu [enable|show:ID=true|false]... [begin] [add:PATH=isOpening]... [end] [tooltip:show|close] [pin:PATH=true|false]...
     public static unsafe int menu(string[] args)
     {
-        bridge::DesignReviewMenuBrowserImpl* impl = (bridge::DesignReviewMenuBrowserImpl*) B.CreateMenuBrowser();
-        bridge::DesignReviewMenuBrowserBridge menu = B.ResolveMenuBrowserBridge(&impl->m_bridge);
+        bridge::DesignReviewMenuBrowserImpl* impl = (bridge::DesignReviewMenuBrowserImpl*) Module1.CreateMenuBrowser();
+        bridge::DesignReviewMenuBrowserBridge menu = Module1.ResolveMenuBrowserBridge(&impl->m_bridge);
         menu.SetViewer(new Viewer());
         ApplicationMenu appMenu = ((DesignReviewAppMenu) CoreInstance(menu)).m_menu;
         foreach (string arg in args)

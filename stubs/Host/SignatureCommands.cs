@@ -3,7 +3,7 @@
 extern alias bridge;
 using System;
 using System.Runtime.InteropServices;
-using B = bridge::Module1;
+using Module1 = bridge::Module1;
 
 internal static unsafe partial class Commands
 {
@@ -14,9 +14,9 @@ internal static unsafe partial class Commands
     {
         fixed (char* title = "Select a certificate", msg = "Sign the package with", f = file)
         {
-            bridge::IDesignReviewDigitalSignatures* signatures = B.CreateDigitalSignatures(title, msg);
+            bridge::IDesignReviewDigitalSignatures* signatures = Module1.CreateDigitalSignatures(title, msg);
             int result = call((bridge::ManagedDigitalSignature*) signatures, f);
-            B.ReleaseDigitalSignatures(signatures);
+            Module1.ReleaseDigitalSignatures(signatures);
             return result;
         }
     }
@@ -24,7 +24,7 @@ internal static unsafe partial class Commands
     // sign FILE [resign]: the user picks the certificate, then every part is signed.
     public static int sign(string[] args)
     {
-        return WithSignatures(args[0], (d, f) => Report("SignPackage", B.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, args.Length > 1 && args[1] == "resign")));
+        return WithSignatures(args[0], (d, f) => Report("SignPackage", Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d).SignPackage(f, null, args.Length > 1 && args[1] == "resign")));
     }
 
     // validate FILE: the result code and whether the signature is valid.
@@ -32,8 +32,8 @@ internal static unsafe partial class Commands
     {
         return WithSignatures(args[0], (d, f) =>
         {
-            Report("ValidatePackage", B.ValidatePackage(d, f));
-            return Report("IsSignatureValid", B.IsSignatureValid(d));
+            Report("ValidatePackage", Module1.ValidatePackage(d, f));
+            return Report("IsSignatureValid", Module1.IsSignatureValid(d));
         });
     }
 
@@ -42,20 +42,20 @@ internal static unsafe partial class Commands
     {
         return WithSignatures(args[0], (d, f) =>
         {
-            Report("FetchCertificate", B.FetchCertificate(d, f));
-            char* name = B.FetchSubjectName(d);
+            Report("FetchCertificate", Module1.FetchCertificate(d, f));
+            char* name = Module1.FetchSubjectName(d);
             Console.WriteLine("FetchSubjectName: " + new string(name));
             Marshal.FreeHGlobal(new IntPtr(name));
-            Report("FetchValidationFlag", B.FetchValidationFlag(d));
-            Report("CertificateExists", B.CertificateExists(d));
-            return Report("IsSignatureValid", B.IsSignatureValid(d));
+            Report("FetchValidationFlag", Module1.FetchValidationFlag(d));
+            Report("CertificateExists", Module1.CertificateExists(d));
+            return Report("IsSignatureValid", Module1.IsSignatureValid(d));
         });
     }
 
     // show FILE: shows the certificate that signed the package.
     public static int show(string[] args)
     {
-        return WithSignatures(args[0], (d, f) => Report("ShowPackageCertificate", B.ShowPackageCertificate(d, f, null)));
+        return WithSignatures(args[0], (d, f) => Report("ShowPackageCertificate", Module1.ShowPackageCertificate(d, f, null)));
     }
 
     // showexisting [FILE]: shows the certificate read from FILE (none read without one).
@@ -64,15 +64,15 @@ internal static unsafe partial class Commands
         return WithSignatures(args.Length > 0 ? args[0] : "", (d, f) =>
         {
             if (args.Length > 0)
-                Report("FetchCertificate", B.FetchCertificate(d, f));
-            return Report("ShowExistingCertificate", B.ShowExistingCertificate(d, null));
+                Report("FetchCertificate", Module1.FetchCertificate(d, f));
+            return Report("ShowExistingCertificate", Module1.ShowExistingCertificate(d, null));
         });
     }
 
     // count: the number of certificates in the user's store.
     public static int count(string[] args)
     {
-        return WithSignatures("", (d, f) => Report("CertCheck", B.ReadSignatureRef((bridge::SignatureRefHandle*) d).CertCheck()));
+        return WithSignatures("", (d, f) => Report("CertCheck", Module1.ReadSignatureRef((bridge::SignatureRefHandle*) d).CertCheck()));
     }
 
     private static int Report(string name, object value)
