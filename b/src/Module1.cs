@@ -449,14 +449,13 @@ internal partial class Module1
 
   internal static unsafe int GetCriticalSectionHResult([In] CComCriticalSection* d)
   {
-    int num = 0;
+    int hr = 0;
     if (Module1.InitializeCriticalSectionEx((_RTL_CRITICAL_SECTION*) d, 0U, 0U) == 0)
     {
       uint lastError = Module1.GetLastError();
-      uint num1 = (int) lastError > 0 ? lastError & (uint) ushort.MaxValue | 2147942400U : lastError;
-      num = (int) num1;
+      hr = (int) ((int) lastError > 0 ? lastError & (uint) ushort.MaxValue | 2147942400U : lastError);
     }
-    return num;
+    return hr;
   }
 
   internal static unsafe void FreeBstr([In] ComBstrNative* d)
@@ -707,7 +706,7 @@ internal partial class Module1
     }
   }
 
-  internal static unsafe void OnRibbonWindowAttached([In, Out] ControlHandleBase* d, [In] HWND__* A_1)
+  internal static unsafe void OnRibbonWindowAttached([In, Out] ControlHandleBase* d, [In] HWND__* hWnd)
   {
   }
 
@@ -725,13 +724,13 @@ internal partial class Module1
   {
   }
 
-  internal static unsafe long ProcessRibbonHostMessage([In] CDesignReviewRibbonHost* d, [In] uint A_1, [In] ulong A_2, [In] long A_3, [In] int* A_4)
+  internal static unsafe long ProcessRibbonHostMessage([In] CDesignReviewRibbonHost* d, [In] uint uMsg, [In] ulong wParam, [In] long lParam, [In] int* bHandled)
   {
     Module1.UpdateRibbonHost(d);
     return 0;
   }
 
-  internal static unsafe long DisableInfoCenterItem([In] CDesignReviewRibbonHost* d, [In] uint A_1, [In] ulong A_2, [In] long A_3, [In] int* A_4)
+  internal static unsafe long DisableInfoCenterItem([In] CDesignReviewRibbonHost* d, [In] uint uMsg, [In] ulong wParam, [In] long lParam, [In] int* bHandled)
   {
     ((Collection<RibbonItem>) ((ToolBarControl) ComponentManager.InfoCenterToolBar).Source.Items)[2].IsEnabled = false;
     return 0;
@@ -984,8 +983,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool __scrt_is_safe_for_managed_code()
   {
-    uint dllmainReason = Module1.__scrt_native_dllmain_reason;
-    return dllmainReason - 0U > 1U;
+    return Module1.__scrt_native_dllmain_reason > 1U;
   }
 
   [SecuritySafeCritical]
@@ -1082,13 +1080,13 @@ internal partial class Module1
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [SecurityCritical]
   [PrePrepareMethod]
-  internal static void OnProcessUnload(object A_0, EventArgs A_1)
+  internal static void OnProcessUnload(object sender, EventArgs e)
   {
     if (Module1.ModuleInitialized == 0 || Interlocked.Exchange(ref Module1.UnloadGuard, 1) != 0)
       return;
-    int num = Interlocked.Decrement(ref Module1.DomainCount) == 0 ? 1 : 0;
+    bool lastDomain = Interlocked.Decrement(ref Module1.DomainCount) == 0;
     Module1.RunAppExitCallback();
-    if (num == 0)
+    if (!lastDomain)
       return;
     Module1.ShutdownLastDomain();
   }
@@ -1100,9 +1098,9 @@ internal partial class Module1
   {
     try
     {
-      int num = Interlocked.Decrement(ref Module1.DomainCount) == 0 ? 1 : 0;
+      bool lastDomain = Interlocked.Decrement(ref Module1.DomainCount) == 0;
       Module1.RunAppExitCallback();
-      if (num == 0)
+      if (!lastDomain)
         return;
       Module1.ShutdownLastDomain();
     }
@@ -1302,28 +1300,26 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe int _initatexit_m()
   {
-    bool flag = true;
-    int num1 = 0;
-    if (Module1.EnsureLockInitialized() == flag)
+    int result = 0;
+    if (Module1.EnsureLockInitialized())
     {
       IntPtr hglobal = Marshal.AllocHGlobal(256);
-      Module1.ExitListBegin = (delegate*<void>*) Module1.EncodePointer(hglobal.ToPointer());
+      Module1.ExitListBegin = Module1.EncodePointer(hglobal.ToPointer());
       Module1.ExitListEnd = Module1.ExitListBegin;
       Module1.ExitListSize = 32UL;
-      num1 = 1;
+      result = 1;
     }
-    return num1;
+    return result;
   }
 
   [SecurityCritical]
   [DebuggerStepThrough]
   internal static unsafe int _initatexit_app_domain()
   {
-    bool flag = true;
-    if (Module1.EnsureLockInitialized() == flag)
+    if (Module1.EnsureLockInitialized())
     {
       IntPtr hglobal = Marshal.AllocHGlobal(256);
-      Module1.__onexitbegin_app_domain = (delegate*<void>*) Module1.EncodePointer(hglobal.ToPointer());
+      Module1.__onexitbegin_app_domain = Module1.EncodePointer(hglobal.ToPointer());
       Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
       Module1.__exit_list_size_app_domain = 32UL;
     }

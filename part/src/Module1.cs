@@ -289,12 +289,9 @@ internal partial class Module1
 
 	internal static unsafe void DeleteTaskDialog(AdTaskDialog* t)
 	{
-		AdTaskDialogImp *pImp;
-		ulong v1;
-		v1 = (ulong) *((long*)t);
-		if (v1 != 0ul)
+		AdTaskDialogImp *pImp = (AdTaskDialogImp *) *((long*)t);
+		if (pImp != null)
 		{
-			pImp = (AdTaskDialogImp *) v1;
 			DestructTaskDialogImp(pImp);
 			delete(pImp, 472ul);
 			*((long*)t) = 0L;
@@ -585,9 +582,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe DictionaryHandle* InitDictionaryHandle(DictionaryHandle* t)
 	{
-		IntPtr v1;
-		v1 = (IntPtr) GCHandle.Alloc(null);
-		*((long*)t) = (long) v1.ToPointer();
+		*((long*)t) = (long) GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		return t;
 	}
 
@@ -652,9 +647,7 @@ internal partial class Module1
 				}
 			}
 			HideableDialogDictionary = pImp;
-			long num = *((long*)pImp);
-			Autodesk.Internal.Windows.HideableDialogSettingsDictionary value2 = Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary;
-			AssignDictionary((DictionaryHandle*)num, value2);
+			AssignDictionary((DictionaryHandle*)*((long*)pImp), Autodesk.Windows.TaskDialog.HideableDialogSettingsDictionary);
 		}
 		return HideableDialogDictionary;
 	}
@@ -872,9 +865,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe VerificationHandlerHandle* InitVerificationHandler(VerificationHandlerHandle* t)
 	{
-		IntPtr v1;
-		v1 = (IntPtr) GCHandle.Alloc(null);
-		*((long*)t) = (long) v1.ToPointer();
+		*((long*)t) = (long) GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		return t;
 	}
 
@@ -916,9 +907,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe ActiveTaskDialogHandle* InitActiveDialogHandle(ActiveTaskDialogHandle* t)
 	{
-		IntPtr v1;
-		v1 = (IntPtr) GCHandle.Alloc(null);
-		*((long*)t) = (long) v1.ToPointer();
+		*((long*)t) = (long) GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		return t;
 	}
 
@@ -952,21 +941,21 @@ internal partial class Module1
 		{
 			ThrowStringTooLong();
 		}
-		ulong num = _Count * 2;
-		void *v1;
-		if (num >= 4096)
+		ulong bytes = _Count * 2;
+		void *block;
+		if (bytes >= 4096)
 		{
-			v1 = AllocateAlignedBlock(num);
+			block = AllocateAlignedBlock(bytes);
 		}
-		else if (num != 0)
+		else if (bytes != 0)
 		{
-			v1 = @new(num);
+			block = @new(bytes);
 		}
 		else
 		{
-			v1 = null;
+			block = null;
 		}
-		return (char *) v1;
+		return (char *) block;
 	}
 
 	internal static unsafe void DestroyStringBuffer(std._String_val._Bxty *t)
@@ -1000,8 +989,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool __scrt_is_safe_for_managed_code()
 	{
-		uint num = __scrt_native_dllmain_reason;
-		switch (num)
+		switch (__scrt_native_dllmain_reason)
 		{
 			case 0u:
 			case 1u:
@@ -1114,13 +1102,13 @@ internal partial class Module1
 	[SecurityCritical]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
-	internal static void DomainUnload(object A_0, EventArgs A_1)
+	internal static void DomainUnload(object sender, EventArgs e)
 	{
 		if (moduleInitialized != 0 && Interlocked.Exchange(ref uninitializeStarted, 1) == 0)
 		{
-			bool flag = Interlocked.Decrement(ref DomainCount) == 0;
+			bool lastDomain = Interlocked.Decrement(ref DomainCount) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (lastDomain)
 			{
 				ShutdownLastDomain();
 			}
@@ -1134,9 +1122,9 @@ internal partial class Module1
 	{
 		try
 		{
-			bool flag = Interlocked.Decrement(ref DomainCount) == 0;
+			bool lastDomain = Interlocked.Decrement(ref DomainCount) == 0;
 			RunAppExitCallback();
-			if (flag)
+			if (lastDomain)
 			{
 				ShutdownLastDomain();
 			}
@@ -1221,9 +1209,7 @@ internal partial class Module1
 	[SecuritySafeCritical]
 	internal static unsafe ErrorMessageHandle* InitErrorMessage(ErrorMessageHandle* t)
 	{
-		IntPtr v1;
-		v1 = (IntPtr) GCHandle.Alloc(null);
-		*((long*)t) = (long) v1.ToPointer();
+		*((long*)t) = (long) GCHandle.ToIntPtr(GCHandle.Alloc(null));
 		return t;
 	}
 
@@ -1348,12 +1334,11 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
-			IntPtr cB = Marshal.AllocHGlobal(256);
-			ExitListBegin = (delegate*<void>*) EncodePointer(cB.ToPointer());
+			IntPtr list = Marshal.AllocHGlobal(256);
+			ExitListBegin = EncodePointer(list.ToPointer());
 			ExitListEnd = ExitListBegin;
 			ExitListSize = 32uL;
 			result = 1;
@@ -1365,11 +1350,10 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
-			IntPtr cB = Marshal.AllocHGlobal(256);
-			__onexitbegin_app_domain = (delegate*<void>*) EncodePointer(cB.ToPointer());
+			IntPtr list = Marshal.AllocHGlobal(256);
+			__onexitbegin_app_domain = EncodePointer(list.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32uL;
 		}
